@@ -1,0 +1,11 @@
+namespace MelriVik.Omni.Inventory.Core.Domain.Masks
+{
+    /// <summary>
+    /// Same members as DocumentQuantityMethod.
+    /// </summary>
+    public enum MaskQuantityMethod
+    {
+        Ask,
+        QuickScan
+    }
+}

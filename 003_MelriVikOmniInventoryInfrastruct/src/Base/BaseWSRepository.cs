@@ -1,0 +1,62 @@
+using System;
+using LSOmni.Contracts.Data;
+using MelriVik.Omni.Inventory.Core.Domain;
+using GarriZo;
+
+
+namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Base
+{
+    public abstract class BaseWSRepository
+    {
+        
+        /// <summary>
+        /// Never returns normally: it always throws, either an InventoryException wrapping the
+        /// service fault or the exception it was given.
+        /// </summary>
+        protected void HandleException(Exception ex)
+        {
+            InventoryErrorCode errorCode = InventoryErrorCode.UnknownError;
+
+            if (ex is LSOmniException)
+            {
+                LSOmniException ws = ex as LSOmniException;
+                switch (ws.StatusCode)
+                {
+                    #region Handle known exceptions
+
+                    // A generic service error is reported to the app as a bad service address.
+                    case StatusCode.Error:                          //   200
+                        errorCode = InventoryErrorCode.InvalidServiceUrl;
+                        break;
+                    case StatusCode.ItemNotFound:                   //    6
+                        errorCode = InventoryErrorCode.ItemNotFound; 
+                        break;
+                    case StatusCode.LicenseExceeded:                // 1670
+                        errorCode = InventoryErrorCode.LicenseExceeded;
+                        break;
+                    case StatusCode.CentralTransactionError:        // 5001
+                        errorCode = InventoryErrorCode.CentralTransactionError;
+                        break;
+
+                    #endregion
+    
+                    // Any status code not listed above becomes UnknownError.
+                    default:
+                        errorCode = InventoryErrorCode.UnknownError;
+                        break;
+                }
+
+                // The service exception is passed in alongside the code, so its status and details
+                // stay available to callers.
+                throw new InventoryException(errorCode, ws);
+            }
+            else
+            {
+                // Exceptions that are not service faults propagate without being translated.
+                throw ex;
+            }
+        }
+    
+    
+    }  
+}

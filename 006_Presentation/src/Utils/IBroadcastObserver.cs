@@ -1,0 +1,12 @@
+using MelriVik.Omni.Inventory.Core.Domain.BarcodeMasks;
+
+namespace Presentation.Utils
+{
+    /// <summary>
+    /// Receives each broadcast the current activity's receiver gets while resumed.
+    /// </summary>
+    public interface IBroadcastObserver
+    {
+        void BroadcastReceived(Android.Content.Intent intent);
+    }
+}
