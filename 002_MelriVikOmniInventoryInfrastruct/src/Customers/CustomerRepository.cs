@@ -55,7 +55,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Customers
             {
                 // Any failure, including opening the connection, is rethrown with this code and
                 // the original as inner exception.
-                throw new InventoryException(InventoryErrorCode.ErrorGetCustomersAll, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_CustomersGetAllError, ex);
             }
 
             return entities;
@@ -83,7 +83,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Customers
                             var parameterName = "@p" + parameters.Count;
                             // Column name and operator are spliced into the SQL text, so both go
                             // through the helpers below; only the value travels as a parameter.
-                            sb.Append((parameters.Count == 0 ? " Where " : " And ") + QuoteIdentifier(criterion.PropertyName) + " " + ComparisonOperator(criterion.Operator) + " " + parameterName);
+                            sb.Append((parameters.Count == 0 ? " Where " : " And ") + QuoteIdentifier(criterion.PropertyName) + " " + ComparisonOperator(System.Convert.ToString(criterion.Operator)) + " " + parameterName);
                             // Every value is wrapped in % wildcards whatever the operator, so "="
                             // compares against "%abc%" literally, while LIKE matches any
                             // substring.
@@ -109,7 +109,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Customers
             }
             catch (System.Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.ErrorFindCustomer, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_CustomersGetByCriteriaError, ex);
             }
             return entities;
         }
@@ -134,7 +134,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Customers
             if (!comparisonOperators.Contains(normalized))
             {
                 // This is thrown inside the try of the caller, so it surfaces wrapped as
-                // ErrorFindCustomer.
+                // SqLite_CustomersGetByCriteriaError.
                 throw new System.ArgumentException("Unsupported comparison operator: " + op);
             }
             return normalized;

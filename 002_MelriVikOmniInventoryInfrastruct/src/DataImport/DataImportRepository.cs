@@ -96,7 +96,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
         #region Import one table
 
         /// <summary>
-        /// Upserts vendors. Entries flagged Del are removed by ID instead of being written.
+        /// Upserts vendors. Entries whose Action is Delete are removed by vendor ID instead of
+        /// being written.
         /// </summary>
         public void AddVendors(List<VendorDTO> vendorList)
         {
@@ -128,7 +129,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
         }
 
         /// <summary>
-        /// Upserts staff. Entries flagged Del are removed by ID.
+        /// Replaces every staff row with the given list. A null or empty list keeps the current
+        /// rows.
         /// </summary>
         public void AddStaffs(List<Staff> staffList)
         {
@@ -226,7 +228,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
         }
 
         /// <summary>
-        /// Upserts menu headers keyed by menu ID. Existing headers not in the list are kept.
+        /// Replaces every menu header with the given list. A null or empty list keeps the current
+        /// rows.
         /// </summary>
         public void AddMenuHeaders(List<MenuHeader> menuHeaderList)
         {
@@ -241,7 +244,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
             }
         }
         /// <summary>
-        /// Upserts menu lines. Existing lines not in the list are kept.
+        /// Replaces every menu line with the given list. A null or empty list keeps the current
+        /// rows.
         /// </summary>
         public void AddMenuLines(List<MenuLine> menuLineList)
         {
@@ -292,8 +296,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
         }
 
         /// <summary>
-        /// Unit of measure rows are written through the main connection string, unlike the other
-        /// item tables.
+        /// Unit of measure rows are written through the replication connection string.
         /// </summary>
         void AddUnitOfMeasures(List<UnitOfMeasureDTO> uomList)
         {

@@ -57,7 +57,7 @@ VALUES(@STOREID,
         /// Null or empty input is a no-op. Upserts and deletes run inside one transaction that
         /// commits only after the whole list is processed.
         /// </summary>
-        public void Save(List<Price> prices)
+        public void Save(List<DordaVia.Contracts.Data.POS.Price> prices)
         {
 
             if (prices == null || prices.Count == 0) return;

@@ -66,8 +66,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             catch (Exception ex)
             {
                 // Every failure, including a failed open, reaches callers as a
-                // LocalDatabaseFailure wrapping the original exception.
-                throw new InventoryException(InventoryErrorCode.LocalDatabaseFailure, ex);
+                // SqLite_DataSyncGetByIdError wrapping the original exception.
+                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncGetByIdError, ex);
             }
             return dataSync;
         }
@@ -98,7 +98,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.LocalDatabaseFailure, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncGetByIdError, ex);
             }
             return dataSync;
         }
@@ -124,7 +124,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.LocalDatabaseFailure, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncGetByIdError, ex);
             }
             return dataSync;
         }
@@ -154,7 +154,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.DataSyncGetLastFailure, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncGetLastError, ex);
             }
             return dataSync;
         }
@@ -186,7 +186,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.DataSyncGetAllFailure, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncGetAllError, ex);
             }
             return dataSyncs;
         }
@@ -203,7 +203,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             bool newDataSync = false;
             String loggedOnUser = "";
             // The Id must name a DataSyncCode member (case is ignored), otherwise Enum.Parse
-            // throws here, outside the try, and the caller gets no DataSyncSaveFailure wrapper.
+            // throws here, outside the try, and the caller gets no SqLite_DataSyncSaveError wrapper.
             DataSyncCode code = (DataSyncCode)Enum.Parse(typeof(DataSyncCode), dataSync.Id, true); 
 
 
@@ -237,7 +237,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.DataSyncSaveFailure, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncSaveError, ex);
             }
         }
 

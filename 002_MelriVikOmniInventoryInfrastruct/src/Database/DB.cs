@@ -115,23 +115,23 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Database
         }
 
         /// <summary>
-        /// Reruns the create-tables script and then removes the CUSTOMER and VENDOR sync records,
-        /// so those entities sync again in full.
+        /// Reruns the create-tables script, clears the customer and vendor tables, and then
+        /// removes the Customer and Vendor sync records, so those entities sync again in full.
         /// </summary>
         public static void DeleteCustomerVendor()
         {
             using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
-                SqliteCommand command = new SqliteCommand(Scripts.CreateDb.CreateTables.SqlCreateTables(), conn);
+                SqliteCommand command = new SqliteCommand(Scripts.CreateDb.CreateTables.SqlCreateTables() + global::Infrastructure.Data.SQLite.Database.Scripts.Maintainance.DeleteCustomerVendor.SqlDeleteCustomerVendor(), conn);
                 command.ExecuteNonQuery();
                 command.Dispose();
                 conn.Close();
             }
 
             var dsRepo = new DataSyncRepository();
-            dsRepo.DataSyncDeleteById(DataSyncCode.CUSTOMER);
-            dsRepo.DataSyncDeleteById(DataSyncCode.VENDOR); 
+            dsRepo.DataSyncDeleteById(DataSyncCode.Customer);
+            dsRepo.DataSyncDeleteById(DataSyncCode.Vendor); 
         }
     }
 }

@@ -71,7 +71,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 
 		/// <summary>
 		/// Loads headers only; DocumentLines stay empty, unlike DocumentGetById. Any failure
-		/// becomes DocumentLoadListFailed.
+		/// becomes SqLite_SavedDocumentsGetAllError.
 		/// </summary>
 		public List<Document> SavedDocumentsGetAll()
 		{
@@ -98,7 +98,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentLoadListFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_SavedDocumentsGetAllError, ex);
 			}
 			
 			return documents;
@@ -134,7 +134,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentSingleLoadFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentGetByIdError, ex);
 			}
 			
 			return document;
@@ -160,7 +160,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentCountFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentGetNumberOfError, ex);
 			}
 			return num;
         }
@@ -192,7 +192,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentLinesLoadFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentAddLinesError, ex);
 			}
         }
 
@@ -229,9 +229,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			catch (Exception ex)
 			{
 				// transaction is null only when the failure came before BeginTransaction, e.g.
-				// while opening the connection.
-				if (transaction != null) transaction.Rollback();
-				throw new InventoryException(InventoryErrorCode.DocumentSaveFailed, ex);
+				// while opening the connection. By now the using has closed the connection, which
+				// rolled the open transaction back; Rollback would throw on the closed connection,
+				// so the transaction is only released.
+				if (transaction != null) transaction.Dispose();
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentSaveError, ex);
 			}
         }
 
@@ -257,8 +259,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				if (transaction != null) transaction.Rollback();
-				throw new InventoryException(InventoryErrorCode.DocumentDeleteFailed, ex);
+				// The closed connection has rolled the transaction back; see DocumentSave.
+				if (transaction != null) transaction.Dispose();
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentDeleteError, ex);
 			}
 		}
 
@@ -282,7 +285,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentHeaderDeleteFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentDeleteHeaderError, ex);
 			}
 		}
 
@@ -300,7 +303,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.DocumentLinesDeleteFailed, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_DocumentDeleteLinesError, ex);
             }
 		}
 
@@ -354,7 +357,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentHeaderInsertFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentInsertHeaderError, ex);
 			}
 		}
 
@@ -414,7 +417,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Documents
 			}
 			catch (Exception ex)
 			{
-				throw new InventoryException(InventoryErrorCode.DocumentLineInsertFailed, ex);
+				throw new InventoryException(InventoryErrorCode.SqLite_DocumentInsertLineError, ex);
 			}
         }
 		#endregion

@@ -69,7 +69,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.ErrorRetreivingBarcodeMask, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_BarcodeMaskGetAllError, ex);
             }
 
             return masks;

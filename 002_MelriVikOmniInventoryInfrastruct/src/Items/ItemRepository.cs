@@ -113,7 +113,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             {
                 // Every failure, including a failure building the entity, is wrapped in
                 // InventoryException with a code unique to this method.
-                throw new InventoryException(InventoryErrorCode.GeneralDbException47, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ItemGetByIdError, ex);
             }
             return newItem;
         }
@@ -155,6 +155,10 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                             // "012345678905" becomes "0012345678905".
                             if (itemBarcode.Length == 12)   // includes old UPCA codes
                                 return ItemGetByBarcode('0' + itemBarcode);            // which are 13 digits with UPCE-E
+
+                            // A miss with no retry returns the UnknownItem carrying the scanned
+                            // code, which is what the callers test for.
+                            return newItem;
                         }
 
                         readerGet.Close();
@@ -162,8 +166,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                     conn.Close();
                 }
 
-                // When nothing is found and no retry applies, barcode is still null here, so this
-                // line throws and the caller gets InventoryException code 48, not an UnknownItem.
                 newItem = ItemGetById(barcode.ItemId);
 
                 newItem.Barcode = barcode;
@@ -176,7 +178,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException48, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ItemGetByBarcodeError, ex);
             }
             return newItem;
 
@@ -238,7 +240,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException49, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ItemGetByBarcodeStartWithError, ex);
             }
             return newItem;
         }
@@ -279,7 +281,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException50, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ItemsGetAllError, ex);
             }
             return itemsCollection;
         }
@@ -356,7 +358,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             catch (Exception ex)
             {
 
-                throw new InventoryException(InventoryErrorCode.GeneralDbException51, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ItemsGetByCriteriaError, ex);
             }
             return itemsCollection;
         }
@@ -389,7 +391,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException52, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VendorGetByIdError, ex);
             }
             return newVendor;
         }
@@ -421,7 +423,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             catch (Exception ex)
             {
 
-                throw new InventoryException(InventoryErrorCode.GeneralDbException53, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VendorsGetAllError, ex);
             }
             return vendorsCollection;
         }
@@ -476,7 +478,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException54, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VendorsGetByCriteriaError, ex);
             }
             return vendorsCollection;
         }
@@ -509,7 +511,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException55, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VariantGetByIdError, ex);
             }
             return newVariant;
         }
@@ -543,7 +545,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             catch (Exception ex)
             {
 
-                throw new InventoryException(InventoryErrorCode.GeneralDbException56, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VariantsGetByItemIdError, ex);
             }
             return variantsCollection;
         }
@@ -565,8 +567,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                         if (reader.Read())
                         {
                             // The connection and reader here are released by the using blocks, not
-                            // by the Close calls below. This reuses error code 56 from the variant
-                            // list query.
+                            // by the Close calls below. This reuses SqLite_VariantsGetByItemIdError
+                            // from the variant list query.
                             return (reader.GetInt32(0));
                         }
                         reader.Close();
@@ -577,7 +579,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             catch (Exception ex)
             {
 
-                throw new InventoryException(InventoryErrorCode.GeneralDbException56, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VariantsGetByItemIdError, ex);
             }
             // Reached only if count(*) returns no row.
             return 0;
@@ -612,7 +614,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException57, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_VariantGetValuesError, ex);
             }
             return variantValuesCollection;
         }
@@ -646,7 +648,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.GeneralDbException58, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_UOMGetByItemIdError, ex);
             }
             return thisUOM;
         }
@@ -680,7 +682,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             catch (Exception ex)
             {
 
-                throw new InventoryException(InventoryErrorCode.GeneralDbException59, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_UOMGetListByItemIdError, ex);
             }
             return uomList;
         }
@@ -713,7 +715,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             catch (Exception ex)
             {
 
-                throw new InventoryException(InventoryErrorCode.GeneralDbException60, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ItemsGetNumberOfError, ex);
             }
 
             return thisCount;

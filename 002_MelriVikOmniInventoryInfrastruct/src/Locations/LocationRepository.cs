@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using MelriVik.Omni.Inventory.Core.Domain.Locations;
-using MelriVik.Omni.Inventory.Core.Domain.InventorySetup.Entities.ServerSetting;
 using MelriVik.Omni.Inventory.Core.Domain.QueryModel;
 using MelriVik.Omni.Inventory.Core.Domain;
 
@@ -55,7 +54,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Locations
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.ErrorRetreivingLocation, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_LocationsGetAllError, ex);
             }
 
             return locations;
@@ -117,7 +116,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Locations
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.ErrorRetreivingLocationsByCriteria, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_LocationsGetByCriteriaError, ex);
             }
             return locations;
         }

@@ -44,7 +44,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Logger
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.deleteLogProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_LogClearOlderThanError, e);
             }
         }
 
@@ -79,7 +79,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Logger
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.createLogProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_LogSaveError, e);
             }
         }
 
@@ -110,7 +110,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Logger
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.getLogProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_LogGetLastRowsError, e);
             }
             return logs;
         }

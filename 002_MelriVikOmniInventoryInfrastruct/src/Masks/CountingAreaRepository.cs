@@ -31,7 +31,7 @@ on jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @AreaId OR c.AREANA
 
             /// <summary>
             /// Returns an empty list when the mask has no areas. Errors are rethrown as
-            /// MobileDbCannotReadCountingArea.
+            /// SqLite_CountingAreasGetByMaskId.
             /// </summary>
             public List<CountingArea> CountingAreasGetByMaskId(string maskId)
             {
@@ -61,7 +61,7 @@ on jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @AreaId OR c.AREANA
                 }
                 catch (Exception ex)
                 {
-                    throw new InventoryException(InventoryErrorCode.MobileDbCannotReadCountingArea, ex);
+                    throw new InventoryException(InventoryErrorCode.SqLite_CountingAreasGetByMaskId, ex);
                 }
 
                 return collection;
@@ -105,8 +105,8 @@ on jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @AreaId OR c.AREANA
                 }
                 catch (Exception ex)
                 {
-                    // Errors are rethrown as MobileDbCannotSearchCountingArea.
-                    throw new InventoryException(InventoryErrorCode.MobileDbCannotSearchCountingArea, ex);
+                    // Errors are rethrown as SqLite_CountingAreasSearch.
+                    throw new InventoryException(InventoryErrorCode.SqLite_CountingAreasSearch, ex);
                 }
 
                 return collection;

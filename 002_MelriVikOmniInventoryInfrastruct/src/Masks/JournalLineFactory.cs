@@ -39,7 +39,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             // journalLine.Item.
             journalLine.Item = itemRepository.ItemGetById(reader[JournalLineFactory.FieldNames.ItemId].ToString());
             journalLine.Qty = Convert.ToDecimal(reader[JournalLineFactory.FieldNames.Qty].ToString());
-            journalLine.Voided = reader[JournalLineFactory.FieldNames.Voided].ToBool();
+            journalLine.Voided = SqlMobileHelper.ToBool(reader[JournalLineFactory.FieldNames.Voided]);
 
             // AreaId is set only when the column is not null, so a null column leaves whatever
             // default the JournalLine constructor gives.

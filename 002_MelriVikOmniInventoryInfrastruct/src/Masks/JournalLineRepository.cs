@@ -55,7 +55,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.journalLinesGetProblem, e);  
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLinesGetAll, e);  
             }
             return journalLines;
         }
@@ -84,7 +84,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.journalLinesCountProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLinesGetCount, e);
             }
             return result;
         }
@@ -100,7 +100,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
                     {
                         command.Parameters.Add("@MaskId", DbType.String).Value = maskId;
                         // The line Id must parse as an integer; non-numeric text throws and
-                        // surfaces as insertJournalLineProblem.
+                        // surfaces as SqLite_JournalLineSave.
                         command.Parameters.Add("@LineNum", DbType.Int32).Value = Convert.ToInt32(journalLine.Id);
                         command.Parameters.Add("@ItemId", DbType.String).Value = journalLine.Item.Id;
                         command.Parameters.Add("@Qty", DbType.Decimal).Value = journalLine.Qty;
@@ -141,7 +141,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.insertJournalLineProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLineSave, e);
             }
         }
 
@@ -191,7 +191,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.updateJournalLineProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLineUpdate, e);
             }
         }
 
@@ -215,7 +215,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.deleteJournalLineProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLineDelete, e);
             }
         }
 
@@ -238,7 +238,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.deleteJournalLinesProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLinesDeleteAll, e);
             }
         }
 

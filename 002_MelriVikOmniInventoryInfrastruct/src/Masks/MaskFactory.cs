@@ -39,7 +39,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
                     Unit = (MaskUnit)Convert.ToInt32(reader[FieldNames.Unit].ToString()),
                     Vendor = new Vendor(reader[FieldNames.VendorId].ToString()),
                     Group = new MaskGroup(reader[FieldNames.GroupId].ToString()),
-                    UseArea = reader[FieldNames.UseArea].ToString().ToBool(),
+                    UseArea = SqlMobileHelper.ToBool(reader[FieldNames.UseArea].ToString()),
                     EntryType = (MaskEntryType)Convert.ToInt32(reader[FieldNames.EntryType].ToString()),
                     QuantityMethod = new QuantityMethod((MaskQuantityMethod)Convert.ToInt32(reader[FieldNames.QuantityMethod].ToString()),
                         Convert.ToDecimal(reader[FieldNames.QuickScanQuantity].ToString())),

@@ -78,7 +78,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.masksGetProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_MasksGetAll, e);
             }
             return masks;
         }
@@ -109,7 +109,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
             }
             catch (Exception e)
             {
-                throw new InventoryException(InventoryErrorCode.maskGetProblem, e);
+                throw new InventoryException(InventoryErrorCode.SqLite_MaskGetById, e);
             }
             return mask;
         }

@@ -257,7 +257,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
 
         /// <summary>
         /// Returns the first matching header row, or null when there is none. Any database or
-        /// mapping error is rethrown as MobileDbCannotReadMenuHeader.
+        /// mapping error is rethrown as SqLite_MenuHeaderGetByIdError.
         /// </summary>
         MenuHeader MenuHeaderGetById(string nodeId)
         {
@@ -286,7 +286,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.MobileDbCannotReadMenuHeader, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_MenuHeaderGetByIdError, ex);
             }
 
             return MenuHeader;
@@ -294,7 +294,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
 
         /// <summary>
         /// Returns an empty list when the menu has no active lines. Errors are rethrown as
-        /// MobileDbCannotReadMenuLine.
+        /// SqLite_MenuLinesByMenuIdError.
         /// </summary>
         List<MenuLine> MenuLinesByMenuId(string menuId)
         {
@@ -324,7 +324,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.MobileDbCannotReadMenuLine, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_MenuLinesByMenuIdError, ex);
             }
 
             return ss;

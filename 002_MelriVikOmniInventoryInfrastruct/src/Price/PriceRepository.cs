@@ -8,7 +8,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Price
     {
         /// <summary>
         /// Null variant and unit ids become empty strings before the lookup. Any failure is
-        /// rethrown as PriceRequestFailed.
+        /// rethrown as SqLite_GetItemPrice.
         /// </summary>
         public decimal GetItemPrice(string storeId, string itemId, string variantId, string uomId)
         {
@@ -32,7 +32,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Price
             }
             catch(Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.PriceRequestFailed, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_GetItemPrice, ex);
             }            
         }
     }

@@ -99,7 +99,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.SystemSettings
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.CouldNotSaveSetting, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ValueSaveError, ex);
             }
         }
 
@@ -120,7 +120,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.SystemSettings
                     using (var cmd = new SqliteCommand(getSettingsByIdCommandText, cn))
                     {
                         // A null key throws here, and the catch reports it as
-                        // KeyNotFoundInSettings.
+                        // SqLite_ValueGetByKeyError.
                         cmd.Parameters.Add("@ID", DbType.String).Value = key.Trim();
                         var reader = cmd.ExecuteReader();
                         if (reader.Read())
@@ -136,7 +136,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.SystemSettings
             {
                 // This code is used for any database failure, not only a missing key, since a
                 // missing key returns an empty string.
-                throw new InventoryException(InventoryErrorCode.KeyNotFoundInSettings, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_ValueGetByKeyError, ex);
             }
             return value.Trim();
         }

@@ -26,7 +26,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Terminals
                 item.InventoryActive = SqlMobileHelper.ToBool(reader[FieldNames.InventoryActive]);                
                 item.InventoryMainMenuId = reader[FieldNames.InventoryMainMenuId].ToString();                
                 // Goes through TerminalRepository, so an unknown StoreId yields an UnknownStore
-                // rather than null, and a failed lookup surfaces as CouldNotGetStoreById.
+                // rather than null, and a failed lookup surfaces as SqLite_StoreGetByIdError.
                 item.Store = (new TerminalRepository()).StoreGetById(reader[FieldNames.StoreId].ToString());
             }            
             

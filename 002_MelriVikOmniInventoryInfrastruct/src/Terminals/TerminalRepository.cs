@@ -44,7 +44,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Terminals
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.CouldNotGetStaffById, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_StaffGetByIdError, ex);
             }
             return item;
         }
@@ -79,7 +79,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Terminals
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.CouldNotGetStaffNames, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_StaffGetByAllError, ex);
             }
             return items;
         }
@@ -111,7 +111,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Terminals
             }
             catch(Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.CouldNotGetStoreById, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_StoreGetByIdError, ex);
             }
             return item;
         }
@@ -143,7 +143,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Terminals
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.CouldNotGetTerminalById, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_TerminalGetByIdError, ex);
             }
             return item;
         }
@@ -177,7 +177,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Terminals
             }
             catch (Exception ex)
             {
-                throw new InventoryException(InventoryErrorCode.CouldNotGetStores, ex);
+                throw new InventoryException(InventoryErrorCode.SqLite_StoresGetAllError, ex);
             }
             return items;
         }

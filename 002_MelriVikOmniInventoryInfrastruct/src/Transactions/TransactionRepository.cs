@@ -45,9 +45,12 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Transactions
             }
             catch (Exception exception)
             {
+                // The using has closed the connection, which rolled the open transaction back;
+                // Rollback would throw on the closed connection, so the transaction is only
+                // released.
                 if (transaction != null)
-                    transaction.Rollback();
-                throw new InventoryException(InventoryErrorCode.ErrorInSavingInventoryTransaction, exception); 
+                    transaction.Dispose();
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalSaveError, exception); 
             }
 
         }
@@ -82,7 +85,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Transactions
             }
             catch (Exception exception)
             {
-                throw new InventoryException(InventoryErrorCode.ErrorInSavingInventoryTransactionHeader, exception);
+                throw new InventoryException(InventoryErrorCode.SqLite_TransactionHeaderSaveError, exception);
             }
         }
         private void TransactionLinesSave(Mask mask, String transactionId, String storeId, String terminalId, String staffId, SqliteConnection conn, SqliteTransaction transaction = null)
@@ -126,7 +129,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Transactions
             }
             catch (Exception exception)
             {
-                throw new InventoryException(InventoryErrorCode.ErrorInSavingInventoryTransactionLine, exception);
+                throw new InventoryException(InventoryErrorCode.SqLite_TransactionLinesSaveError, exception);
             }
         }
 
