@@ -209,7 +209,7 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Items
 
             // Without a barcode this falls through to the mask, even in barcode mode, so the mask
             // must then be non-null.
-            if (AppSettings.UnitOfMeasureMaskMode== AppSettings.UnitOfMeasureApplicationMode.FromBarcodeMask && barcode != null)
+            if (AppSettings.UnitOfMeasureMaskMode== AppSettings.UomMode.FromBarcode && barcode != null)
             {
                 // Checked in the order base, purchase, sales, so when two units share a code the
                 // earlier one wins. For example, base "PCS" and purchase "BOX" with barcode code

@@ -1,0 +1,10 @@
+namespace MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems
+{
+    /// <summary>
+    /// Menu marker type with no location; the type alone identifies the action.
+    /// </summary>
+    public class DataRetrieval : ActionItem
+    {
+        public DataRetrieval() { }
+    }
+}

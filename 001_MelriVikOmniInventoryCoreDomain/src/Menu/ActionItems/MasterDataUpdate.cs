@@ -1,0 +1,15 @@
+namespace MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems
+{
+    /// <summary>
+    /// Starts a replication; UpdateType tells a full reload from an update of the changes.
+    /// </summary>
+    public class MasterDataUpdate : ActionItem
+    {
+        public MasterDataUpdate(DataUpdateType updateType)
+        {
+            UpdateType = updateType;
+        }
+
+        public DataUpdateType UpdateType { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems
+{
+    /// <summary>
+    /// Menu marker type that only carries the location code handed to DocumentActionItem.
+    /// </summary>
+    public class PickPurchaseReturnOrderCreateAll : DocumentActionItem
+    {
+        public PickPurchaseReturnOrderCreateAll(string locationCode)
+            : base(locationCode)
+        { }
+    }
+}

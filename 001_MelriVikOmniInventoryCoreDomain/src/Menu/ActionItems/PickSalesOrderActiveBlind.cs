@@ -1,0 +1,12 @@
+namespace MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems
+{
+    /// <summary>
+    /// Menu marker type that only carries the location code handed to DocumentActionItem.
+    /// </summary>
+    public class PickSalesOrderActiveBlind : DocumentActionItem
+    {
+        public PickSalesOrderActiveBlind(string locationCode)
+            : base(locationCode)
+        { }
+    }
+}
