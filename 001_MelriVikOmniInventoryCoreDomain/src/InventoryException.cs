@@ -6,6 +6,11 @@ namespace MelriVik.Omni.Inventory.Core.Domain
     {
         public InventoryErrorCode ErrorCode { get; set; }
 
+        public InventoryException(InventoryErrorCode inventoryErrorCode)
+            : this(inventoryErrorCode, null)
+        {
+        }
+
         public InventoryException(InventoryErrorCode inventoryErrorCode, Exception exception)
             : base($"Exception, error code {inventoryErrorCode.ToString()}", exception)
         {

@@ -22,6 +22,9 @@ namespace MelriVik.Omni.Inventory.Core.Domain.DataSyncs
         Terminal, //13
         Store, //14
         Price, //15
+        All, // 16, the record of a whole replication run
+        LastKey, // 17, the record that holds the last key reached
+        SyncNotDone, // 18, stands for a record that could not be read
 
 
         /// <summary>

@@ -6,6 +6,10 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Documents
     public enum InventoryLocationType
     {
         Receive,
-        Pick
+        Pick,
+        /// <summary>
+        /// A location that is the store itself, as documents reloaded from the device have.
+        /// </summary>
+        Store
     }
 }

@@ -19,6 +19,20 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Masks
         Picking,
         PurchaseReturn,
         StockRequest,
-        Prepack
+        Prepack,
+        StockCount,
+        PostedAdjustments,
+        UnpostedAdjustments,
+        ItemTransfers,
+        TransferOrderShip,
+        TransferOrderReceive,
+        ReceivePurchaseOrder,
+        PurchaseOrderReturn,
+        SalesOrderReceive,
+        SalesOrderReturn,
+        ReceiveTransferOrder,
+        ShipTransferOrder,
+        ShippingOrder,
+        ReceivingOrder
     }
 }

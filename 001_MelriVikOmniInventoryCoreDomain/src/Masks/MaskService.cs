@@ -232,10 +232,12 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Masks
             // Decide which UOM to use            
             UnitOfMeasure uom = new UnknownUnitOfMeasure();
 
-            // A unit on the scanned barcode overrides the worksheet's unit setting.
+            // A unit on the scanned barcode overrides the worksheet's unit setting; its quantity
+            // comes from the item's unit of that code, or the base unit's when the item has none.
             if (item.Barcode != null && item.Barcode.UnitOfMeasureCode != null && !string.IsNullOrEmpty(item.Barcode.UnitOfMeasureCode))
             {
-                uom = new UnitOfMeasure(item.Barcode.UnitOfMeasureCode, item.BaseUOM.Qty);
+                var barcodeUom = item.ItemUOMs?.FirstOrDefault(u => u.Code == item.Barcode.UnitOfMeasureCode);
+                uom = new UnitOfMeasure(item.Barcode.UnitOfMeasureCode, barcodeUom != null ? barcodeUom.Qty : item.BaseUOM.Qty);
             }
             else if (mask.Unit == MaskUnit.BaseUnit)
                 uom = new UnitOfMeasure(item.BaseUOM.Code, item.BaseUOM.Qty);
@@ -254,7 +256,7 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Masks
             catch (Exception exp)
             {
                 mask.Journal.JournalLines.Remove(journalLine);
-                throw new InventoryException(InventoryErrorCode.SqLite_DataSyncGetAllError, exp);
+                throw new InventoryException(InventoryErrorCode.SqLite_JournalLineSave, exp);
             }
         }
 
