@@ -58,9 +58,9 @@ namespace Presentation.Adapters
                 // Assumes every line has an Item; a line without one throws here.
                 itemViewHolder.ItemName.Text = documentLine.Item.Description;
 
-                // Stocktake lines hide the total quantity, and other types show it. Both branches
+                // Blind lines hide the total quantity, and other types show it. Both branches
                 // set Visibility because rows are recycled between them.
-                if (documentType == DocumentInputType.Stocktake)
+                if (documentType == DocumentInputType.Blind)
                 {
                     itemViewHolder.ItemTotalQty.Visibility = ViewStates.Gone;
                 }

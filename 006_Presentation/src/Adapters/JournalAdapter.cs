@@ -29,12 +29,12 @@ namespace Presentation.Adapters
 
         /// <summary>
         /// Maps a display position to a list index according to the journal display setting. With
-        /// DESCENDING the stored order is kept; any other mode reverses it. For example, with 5
+        /// NormalDirection the stored order is kept; any other mode reverses it. For example, with 5
         /// lines, position 0 shows index 4 and position 4 shows index 0.
         /// </summary>
         public JournalLine GetItem(int position)
         {
-            if (AppSettings.JournalListDisplayMode == MelriVik.Omni.Inventory.Core.Domain.Utils.AppSettings.ListDisplayMode.DESCENDING)
+            if (AppSettings.JournalListDisplayMode == MelriVik.Omni.Inventory.Core.Domain.Utils.AppSettings.ListDisplayMode.NormalDirection)
             {    
                 return journalLines[position];
             }

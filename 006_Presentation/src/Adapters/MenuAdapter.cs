@@ -91,15 +91,15 @@ namespace Presentation.Adapters
 
                     // For worksheet lists the icon depends on the mask type. Any type other than
                     // transfer, receiving or shipping gets the generic worksheet icon.
-                    if (maskList.MaskType == MaskType.TRANSFER)
+                    if (maskList.MaskType == MaskType.Transfer)
                     {
                         extendedView.ItemIcon.SetImageResource(Resource.Drawable.ic_menmuitem_transfer);
                     }
-                    else if (maskList.MaskType == MaskType.RECEIVING)
+                    else if (maskList.MaskType == MaskType.Receiving)
                     {
                         extendedView.ItemIcon.SetImageResource(Resource.Drawable.ic_menuitem_receiving);
                     }
-                    else if (maskList.MaskType == MaskType.SHIPPING)
+                    else if (maskList.MaskType == MaskType.Picking)
                     {
                         extendedView.ItemIcon.SetImageResource(Resource.Drawable.ic_menuitem_shipping);
                     }

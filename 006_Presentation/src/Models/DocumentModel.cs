@@ -112,7 +112,7 @@ namespace Presentation.Models
         }
 
         /// <summary>
-        /// Always queries the back office with DefaultLoc input and isReceivePO false. The result
+        /// Always queries the back office with Undetermined input and isReceivePO false. The result
         /// is null on failure.
         /// </summary>
         public async Task<Document> DocumentSearch(string documentId, string terminalId)
@@ -120,7 +120,7 @@ namespace Presentation.Models
             Document document = null;
             try
             {
-                document = await this.documentService.DocumentGetByRequestTypeAsync(this.remoteDocumentRepository, documentId, terminalId, DocumentInputType.DefaultLoc, false);
+                document = await this.documentService.DocumentGetByRequestTypeAsync(this.remoteDocumentRepository, documentId, terminalId, DocumentInputType.Undetermined, false);
             }
             catch (Exception x)
             {

@@ -1,4 +1,3 @@
-using MelriVik.Omni.Inventory.Core.Domain.BarcodeMasks;
 
 namespace Presentation.Utils
 {

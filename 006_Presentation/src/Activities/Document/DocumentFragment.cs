@@ -20,7 +20,7 @@ using MelriVik.Omni.Inventory.Core.Domain.Documents;
 using MelriVik.Omni.Inventory.Core.Domain.Documents.SpecialCase;
 using MelriVik.Omni.Inventory.Core.Domain.Items;
 using MelriVik.Omni.Inventory.Core.Domain.Items.SpecialCase;
-using MelriVik.Omni.Inventory.Core.Domain.Utils.AppSettings;
+using MelriVik.Omni.Inventory.Core.Domain.Utils;
 using Presentation.Activities.Base;
 using Presentation.Activities.Lookup;
 using Presentation.Adapters;
@@ -28,7 +28,7 @@ using Presentation.Dialogs;
 using Presentation.Models;
 using Presentation.Utils;
 using ZXing.Mobile;
-using static MelriVik.Omni.Inventory.Core.Domain.Utils.AppSettings.AppSettingsAdapter;
+using static MelriVik.Omni.Inventory.Core.Domain.Utils.AppSettings;
 using static Presentation.Adapters.ItemLookupAdapter;
 using static Presentation.Dialogs.InventoryDialog;
 using static Presentation.Dialogs.DocumentLineDialog;
@@ -70,8 +70,8 @@ namespace Presentation.Activities.Document
         private List<DocumentFilter> documentFilters = new List<DocumentFilter>
         {
             DocumentFilter.All,
-            DocumentFilter.Entered,
-            DocumentFilter.NotEntered
+            DocumentFilter.Difference,
+            DocumentFilter.Remaining
         };
         private List<string> filterNames;
         private DocumentFilter filter;
@@ -129,8 +129,8 @@ namespace Presentation.Activities.Document
             documentFilters = new List<DocumentFilter>
             {
                 DocumentFilter.All,
-                DocumentFilter.Entered,
-                DocumentFilter.NotEntered
+                DocumentFilter.Difference,
+                DocumentFilter.Remaining
             };
 
             filterNames = new List<string>
@@ -149,7 +149,7 @@ namespace Presentation.Activities.Document
             documentLineAdapter = new DocumentLineAdapter(inputType, DocumentOverflowMenuClicked);
             itemLookupAdapter = new ItemLookupAdapter(ItemLookupItemClicked);
 
-            if (inputType == DocumentInputType.Qty)
+            if (inputType == DocumentInputType.List)
             {
                 documentFilterSpinner.Visibility = ViewStates.Visible;
             }
@@ -347,13 +347,13 @@ namespace Presentation.Activities.Document
 
             UpdateFooterInformation();
 
-            if (inputType == DocumentInputType.Qty)
+            if (inputType == DocumentInputType.List)
             {
                 if (filter == DocumentFilter.All)
                 {
                     sourceList = document.DocumentLines;
                 }
-                else if (filter == DocumentFilter.Entered)
+                else if (filter == DocumentFilter.Difference)
                 {
                     sourceList = new List<DocumentLine>();
 
@@ -368,7 +368,7 @@ namespace Presentation.Activities.Document
                         }
                     }
                 }
-                else if (filter == DocumentFilter.NotEntered)
+                else if (filter == DocumentFilter.Remaining)
                 {
                     sourceList = new List<DocumentLine>();
                     foreach (var line in document.DocumentLines)
@@ -380,12 +380,12 @@ namespace Presentation.Activities.Document
                     }
                 }
             }
-            else if (inputType == DocumentInputType.Count)
+            else if (inputType == DocumentInputType.Blind)
             {
                 sourceList = new List<DocumentLine>();
                 foreach (var line in document.DocumentLines)
                 {
-                    // Count documents list only lines that have been counted, so lines with
+                    // Blind documents list only lines that have been counted, so lines with
                     // EnteredQty of 0 stay hidden.
                     if (line.EnteredQty > 0)
                     {
@@ -393,7 +393,7 @@ namespace Presentation.Activities.Document
                     }
                 }
             }
-            else if (inputType == DocumentInputType.InsertRows)
+            else if (inputType == DocumentInputType.Create)
             {
                 sourceList = document.DocumentLines;
             }
@@ -412,7 +412,7 @@ namespace Presentation.Activities.Document
                 return;
             }
 
-            if (inputType == DocumentInputType.Qty)
+            if (inputType == DocumentInputType.List)
             {
                 lineCount.Text = string.Format(GetString(Resource.String.document_header_lines),
                     document.DocumentLines == null ? 0 : document.DocumentLines.Count);
@@ -433,12 +433,12 @@ namespace Presentation.Activities.Document
                     itemCount.SetTextColor(new Color(ContextCompat.GetColor(Activity, Resource.Color.text_warning)));
                 }
             }
-            else if (inputType == DocumentInputType.Count)
+            else if (inputType == DocumentInputType.Blind)
             {
                 lineCount.Text = string.Format(GetString(Resource.String.document_header_lines), document.DocumentLines == null ? 0 : document.DocumentLines.Count(x => x.EnteredQty > 0));
                 itemCount.Text = string.Format(GetString(Resource.String.document_header_items), document.NumberOfItems);
             }
-            else if (inputType == DocumentInputType.InsertRows)
+            else if (inputType == DocumentInputType.Create)
             {
                 lineCount.Text = string.Format(GetString(Resource.String.document_header_lines), document.DocumentLines == null ? 0 : document.DocumentLines.Count);
                 itemCount.Text = string.Format(GetString(Resource.String.document_header_items), document.NumberOfItems);
@@ -570,7 +570,7 @@ namespace Presentation.Activities.Document
                 return;
             }
 
-            ProcessItemVariant(item, DocumentLineInputMethod.Manual);
+            ProcessItemVariant(item, DocumentLineInputMethod.KeyboardEntry);
         }
 
         public bool OnQueryTextChange(string newText)
@@ -701,9 +701,9 @@ namespace Presentation.Activities.Document
 
             if (documentLine == null) //new line.
             {
-                // Insert-rows documents add unknown items straight away. Other types ask before
+                // Create documents add unknown items straight away. Other types ask before
                 // adding a line not in the document.
-                if (inputType == DocumentInputType.InsertRows)
+                if (inputType == DocumentInputType.Create)
                 {
                     documentLine = new DocumentLine(GetNextLineNumber());
                     documentLine.Item = item;
@@ -743,9 +743,9 @@ namespace Presentation.Activities.Document
 
         private void ProcessItemQty(DocumentLine documentLine, DocumentLineInputMethod inputMethod, bool addToList, decimal barcodeQty = 0)
         {
-            // With the manual quantity method, a dialog asks for the quantity unless the barcode
+            // With the Ask quantity method, a dialog asks for the quantity unless the barcode
             // itself carried one. Otherwise the quick-scan quantity is added without asking.
-            if (document.QuantityMethod == DocumentQuantityMethod.Manual)
+            if (document.QuantityMethod == DocumentQuantityMethod.Ask)
             {
                 if (documentLineDialog != null)
                 {

@@ -12,7 +12,6 @@ using Presentation.Models;
 using Presentation.Utils;
 using MelriVik.Omni.Inventory.Core.Domain.Masks;
 using Presentation.Utils.Utils;
-using MelriVik.Omni.Inventory.Core.Domain.CountingLines;
 
 namespace Presentation.Activities.Journal
 {

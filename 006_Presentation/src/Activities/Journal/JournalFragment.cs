@@ -327,8 +327,8 @@ namespace Presentation.Activities.Journal
 
         async void ShowJournalLineDialog()
         {
-            // Always mode skips the dialog and adds the mask's quick-scan quantity.
-            if (mask.QuantityMethod.MaskQuantityMethod == MaskQuantityMethod.Always)
+            // QuickScan mode skips the dialog and adds the mask's quick-scan quantity.
+            if (mask.QuantityMethod.MaskQuantityMethod == MaskQuantityMethod.QuickScan)
             {
                 await maskModel.AddItemToWorksheet(mask, selectedItem, mask.QuantityMethod.QuickScanQty, areaId);
                 ClearSearch();
@@ -336,9 +336,9 @@ namespace Presentation.Activities.Journal
             else
             {
                 var mode = JournalLineDialog.JournalLineMode.New;
-                // With one line per item, a matching item and variant opens the dialog in edit
+                // With ChangeQty (one line per item), a matching item and variant opens the dialog in edit
                 // mode; a line with no variant matches any variant of that item.
-                if (mask.EntryType == MaskEntryType.OneLinePerItem && mask.Journal.JournalLines.FirstOrDefault(x => x.Id == selectedItem.Id && (x.Item.Variant == null || x.Item.Variant.Id == selectedItem.Variant.Id)) != null)
+                if (mask.EntryType == MaskEntryType.ChangeQty && mask.Journal.JournalLines.FirstOrDefault(x => x.Item.Id == selectedItem.Id && (x.Item.Variant == null || x.Item.Variant.Id == selectedItem.Variant.Id)) != null)
                 {
                     mode = JournalLineDialog.JournalLineMode.Edit;
                 }

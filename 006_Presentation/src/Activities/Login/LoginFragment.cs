@@ -13,7 +13,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
-using MelriVik.Omni.Inventory.Core.Domain.DataSyncs.SpecialCase;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals.SpecialCase;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Database;

@@ -249,7 +249,7 @@ namespace Presentation.Activities.Menu
                 {
                     // Delta sends UpdateReplication. Any other UpdateType, not only a full one,
                     // sends FullReplication.
-                    if (masterDataUpdate.UpdateType == DataUpdateType.Delta)
+                    if (masterDataUpdate.UpdateType == DataUpdateType.Update)
                     {
                         Intent intent = new Intent();
                         intent.PutExtra("UpdateReplication", true);
@@ -283,7 +283,7 @@ namespace Presentation.Activities.Menu
                 {
                     // Delta sends CustomerVendorUpdateReplication. Any other value sends
                     // CustomerVendorFullReplication.
-                    if (customerVendorDataUpdate.UpdateType == DataUpdateType.Delta)
+                    if (customerVendorDataUpdate.UpdateType == DataUpdateType.Update)
                     {
                         Intent intent = new Intent();
                         intent.PutExtra("CustomerVendorUpdateReplication", true);
@@ -362,7 +362,7 @@ namespace Presentation.Activities.Menu
                     intent.PutExtra("DocumentId", documentId);
                     // Plain search opens the document with quantity input, and the blind search
                     // below uses blind input. The two branches differ only in this value.
-                    intent.PutExtra("InputType", (int)DocumentInputType.Quantity);
+                    intent.PutExtra("InputType", (int)DocumentInputType.List);
                     intent.PutExtra("IsSearch", true);
                     intent.PutExtra("Caption", documentId);
                     StartActivity(intent);
@@ -443,7 +443,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickPurchaseReturnOrderAllList)
             {
                 PickPurchaseReturnOrderAllList pickPurchaseReturnOrder = actionItem as PickPurchaseReturnOrderAllList;
-                PickPurchaseReturnOrderAll(pickPurchaseReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickPurchaseReturnOrderAll(pickPurchaseReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickPurchaseReturnOrderActiveBlind)
             {
@@ -453,7 +453,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickPurchaseReturnOrderActiveList)
             {
                 PickPurchaseReturnOrderActiveList pickPurchaseReturnOrder = actionItem as PickPurchaseReturnOrderActiveList;
-                PickPurchaseReturnOrderActive(pickPurchaseReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickPurchaseReturnOrderActive(pickPurchaseReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickPurchaseReturnOrderItemBlind)
             {
@@ -463,7 +463,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickPurchaseReturnOrderItemList)
             {
                 PickPurchaseReturnOrderItemList pickPurchaseReturnOrder = actionItem as PickPurchaseReturnOrderItemList;
-                PickPurchaseReturnOrderItem(pickPurchaseReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickPurchaseReturnOrderItem(pickPurchaseReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickPurchaseReturnOrderLocalBlind)
             {
@@ -473,7 +473,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickPurchaseReturnOrderLocalList)
             {
                 PickPurchaseReturnOrderLocalList pickPurchaseReturnOrder = actionItem as PickPurchaseReturnOrderLocalList;
-                PickPurchaseReturnOrderLocal(pickPurchaseReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickPurchaseReturnOrderLocal(pickPurchaseReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
 
             else if (actionItem is PickSalesOrderAllBlind)
@@ -484,7 +484,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickSalesOrderAllList)
             {
                 PickSalesOrderAllList pickSalesOrder = actionItem as PickSalesOrderAllList;
-                PickSalesOrderAll(pickSalesOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickSalesOrderAll(pickSalesOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickSalesOrderActiveBlind)
             {
@@ -494,7 +494,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickSalesOrderActiveList)
             {
                 PickSalesOrderActiveList pickSalesOrder = actionItem as PickSalesOrderActiveList;
-                PickSalesOrderActive(pickSalesOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickSalesOrderActive(pickSalesOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickSalesOrderItemBlind)
             {
@@ -504,7 +504,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickSalesOrderItemList)
             {
                 PickSalesOrderItemList pickSalesOrder = actionItem as PickSalesOrderItemList;
-                PickSalesOrderItem(pickSalesOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickSalesOrderItem(pickSalesOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickSalesOrderLocalBlind)
             {
@@ -514,7 +514,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickSalesOrderLocalList)
             {
                 PickSalesOrderLocalList pickSalesOrder = actionItem as PickSalesOrderLocalList;
-                PickSalesOrderLocal(pickSalesOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickSalesOrderLocal(pickSalesOrder.LocationCode, DocumentInputType.List, caption);
             }
 
             else if (actionItem is PickTransferOrderAllBlind)
@@ -525,7 +525,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickTransferOrderAllList)
             {
                 PickTransferOrderAllList pickTransferOrder = actionItem as PickTransferOrderAllList;
-                PickTransferOrderAll(pickTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickTransferOrderAll(pickTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickTransferOrderActiveBlind)
             {
@@ -535,7 +535,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickTransferOrderActiveList)
             {
                 PickTransferOrderActiveList pickTransferOrder = actionItem as PickTransferOrderActiveList;
-                PickTransferOrderActive(pickTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickTransferOrderActive(pickTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickTransferOrderItemBlind)
             {
@@ -545,7 +545,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickTransferOrderItemList)
             {
                 PickTransferOrderItemList pickTransferOrder = actionItem as PickTransferOrderItemList;
-                PickTransferOrderItem(pickTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickTransferOrderItem(pickTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is PickTransferOrderLocalBlind)
             {
@@ -555,7 +555,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is PickTransferOrderLocalList)
             {
                 PickTransferOrderLocalList pickTransferOrder = actionItem as PickTransferOrderLocalList;
-                PickTransferOrderLocal(pickTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                PickTransferOrderLocal(pickTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
 
             else if (actionItem is ReceivePurchaseOrderCreateAll)
@@ -582,7 +582,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceivePurchaseOrderAllList)
             {
                 ReceivePurchaseOrderAllList receivePurchaseOrder = actionItem as ReceivePurchaseOrderAllList;
-                ReceivePurchaseOrderAll(receivePurchaseOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceivePurchaseOrderAll(receivePurchaseOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceivePurchaseOrderActiveBlind)
             {
@@ -592,7 +592,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceivePurchaseOrderActiveList)
             {
                 ReceivePurchaseOrderActiveList receivePurchaseOrder = actionItem as ReceivePurchaseOrderActiveList;
-                ReceivePurchaseOrderActive(receivePurchaseOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceivePurchaseOrderActive(receivePurchaseOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceivePurchaseOrderItemBlind)
             {
@@ -602,7 +602,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceivePurchaseOrderItemList)
             {
                 ReceivePurchaseOrderItemList receivePurchaseOrder = actionItem as ReceivePurchaseOrderItemList;
-                ReceivePurchaseOrderItem(receivePurchaseOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceivePurchaseOrderItem(receivePurchaseOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceivePurchaseOrderLocalBlind)
             {
@@ -612,7 +612,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceivePurchaseOrderLocalList)
             {
                 ReceivePurchaseOrderLocalList receivePurchaseOrder = actionItem as ReceivePurchaseOrderLocalList;
-                ReceivePurchaseOrderLocal(receivePurchaseOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceivePurchaseOrderLocal(receivePurchaseOrder.LocationCode, DocumentInputType.List, caption);
             }
 
             else if (actionItem is ReceiveSalesReturnOrderAllBlind)
@@ -623,7 +623,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveSalesReturnOrderAllList)
             {
                 ReceiveSalesReturnOrderAllList receiveSalesReturnOrder = actionItem as ReceiveSalesReturnOrderAllList;
-                ReceiveSalesReturnOrderAll(receiveSalesReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveSalesReturnOrderAll(receiveSalesReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceiveSalesReturnOrderActiveBlind)
             {
@@ -633,7 +633,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveSalesReturnOrderActiveList)
             {
                 ReceiveSalesReturnOrderActiveList receiveSalesReturnOrder = actionItem as ReceiveSalesReturnOrderActiveList;
-                ReceiveSalesReturnOrderActive(receiveSalesReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveSalesReturnOrderActive(receiveSalesReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceiveSalesReturnOrderItemBlind)
             {
@@ -643,7 +643,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveSalesReturnOrderItemList)
             {
                 ReceiveSalesReturnOrderItemList receiveSalesReturnOrder = actionItem as ReceiveSalesReturnOrderItemList;
-                ReceiveSalesReturnOrderItem(receiveSalesReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveSalesReturnOrderItem(receiveSalesReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceiveSalesReturnOrderLocalBlind)
             {
@@ -653,7 +653,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveSalesReturnOrderLocalList)
             {
                 ReceiveSalesReturnOrderLocalList receiveSalesReturnOrder = actionItem as ReceiveSalesReturnOrderLocalList;
-                ReceiveSalesReturnOrderLocal(receiveSalesReturnOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveSalesReturnOrderLocal(receiveSalesReturnOrder.LocationCode, DocumentInputType.List, caption);
             }
 
             else if (actionItem is ReceiveTransferOrderAllBlind)
@@ -664,7 +664,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveTransferOrderAllList)
             {
                 ReceiveTransferOrderAllList receiveTransferOrder = actionItem as ReceiveTransferOrderAllList;
-                ReceiveTransferOrderAll(receiveTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveTransferOrderAll(receiveTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceiveTransferOrderActiveBlind)
             {
@@ -674,7 +674,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveTransferOrderActiveList)
             {
                 ReceiveTransferOrderActiveList receiveTransferOrder = actionItem as ReceiveTransferOrderActiveList;
-                ReceiveTransferOrderActive(receiveTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveTransferOrderActive(receiveTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceiveTransferOrderItemBlind)
             {
@@ -684,7 +684,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveTransferOrderItemList)
             {
                 ReceiveTransferOrderItemList receiveTransferOrder = actionItem as ReceiveTransferOrderItemList;
-                ReceiveTransferOrderItem(receiveTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveTransferOrderItem(receiveTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
             else if (actionItem is ReceiveTransferOrderLocalBlind)
             {
@@ -694,7 +694,7 @@ namespace Presentation.Activities.Menu
             else if (actionItem is ReceiveTransferOrderLocalList)
             {
                 ReceiveTransferOrderLocalList receiveTransferOrder = actionItem as ReceiveTransferOrderLocalList;
-                ReceiveTransferOrderLocal(receiveTransferOrder.LocationCode, DocumentInputType.Quantity, caption);
+                ReceiveTransferOrderLocal(receiveTransferOrder.LocationCode, DocumentInputType.List, caption);
             }
         }
         /// <summary>
@@ -708,7 +708,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)valueType);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Order);
+            intent.PutExtra("DocumentType", (int)DocumentType.Create);
             intent.PutExtra("InputType", (int)DocumentInputType.Create);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -721,7 +721,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)valueType);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Order);
+            intent.PutExtra("DocumentType", (int)DocumentType.Create);
             intent.PutExtra("InputType", (int)DocumentInputType.Create);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -737,15 +737,15 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)valueType);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Order);
+            intent.PutExtra("DocumentType", (int)DocumentType.Create);
             intent.PutExtra("InputType", (int)DocumentInputType.Create);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
         }
 
         /// <summary>
-        /// The Active variants open SelectActiveDocumentActivity with DocumentType Normal. The
-        /// Create variants use Order.
+        /// The Active variants open SelectActiveDocumentActivity with DocumentType Document. The
+        /// Create variants use Create.
         /// </summary>
         private void PickPurchaseReturnOrderActive(string locationCode, DocumentInputType inputType, string caption)
         {
@@ -755,7 +755,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -785,7 +785,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Customer);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -811,7 +811,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Location);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -837,7 +837,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -853,7 +853,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -867,7 +867,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Customer);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -879,7 +879,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Customer);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -893,7 +893,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Location);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -905,7 +905,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Location);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -923,7 +923,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Order);
+            intent.PutExtra("DocumentType", (int)DocumentType.Create);
             intent.PutExtra("InputType", (int)DocumentInputType.Create);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -937,7 +937,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Order);
+            intent.PutExtra("DocumentType", (int)DocumentType.Create);
             intent.PutExtra("InputType", (int)DocumentInputType.Create);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -950,7 +950,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Order);
+            intent.PutExtra("DocumentType", (int)DocumentType.Create);
             intent.PutExtra("InputType", (int)DocumentInputType.Create);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -969,7 +969,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -997,7 +997,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Customer);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -1027,7 +1027,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Location);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -1061,7 +1061,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -1074,7 +1074,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Vendor);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("IsReceivePO", true);
             intent.PutExtra("Caption", caption);
@@ -1089,7 +1089,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Customer);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             // IsReceivePO is explicitly false here, while the Active sales return variant sends
             // true.
@@ -1107,7 +1107,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Customer);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
@@ -1121,7 +1121,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("ValueType", (int)DocumentValueType.Location);
             intent.PutExtra("Value", string.Empty);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             // IsReceivePO is explicitly false for the All transfer receive.
             intent.PutExtra("IsReceivePO", false);
@@ -1139,7 +1139,7 @@ namespace Presentation.Activities.Menu
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)DocumentValueType.Location);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Receive);
-            intent.PutExtra("DocumentType", (int)DocumentType.Normal);
+            intent.PutExtra("DocumentType", (int)DocumentType.Document);
             intent.PutExtra("InputType", (int)inputType);
             intent.PutExtra("Caption", caption);
             StartActivity(intent);
