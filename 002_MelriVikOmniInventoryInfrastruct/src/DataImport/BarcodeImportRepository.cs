@@ -5,7 +5,7 @@ using Mono.Data.Sqlite;
 using MelriVik.Omni.Inventory.Core.Domain;
 using System.Data.SqlClient;
 using System.Data;
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 {

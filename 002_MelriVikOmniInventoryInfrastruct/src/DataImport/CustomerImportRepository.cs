@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Mono.Data.Sqlite;
-using DordaVia.Contracts.Data;
+using LSOmni.Contracts.Data;
 
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
@@ -27,7 +27,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
         /// Deletes the customers flagged Del and upserts the rest, in list order within one
         /// transaction. A null or empty list returns with no change.
         /// </summary>
-        public void Save(List<DordaVia.Contracts.Data.Inventory.Customer> customerList)
+        public void Save(List<LSOmni.Contracts.Data.Inventory.Customer> customerList)
         {
             if (customerList == null || customerList.Count == 0)
             {
@@ -53,7 +53,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Parameters.Add(parm2);
 
                         dbcmd.Prepare();
-                        foreach (DordaVia.Contracts.Data.Inventory.Customer cust in customerList)
+                        foreach (LSOmni.Contracts.Data.Inventory.Customer cust in customerList)
                         {
                             if (cust.Del)
                             {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mono.Data.Sqlite;
-using DordaVia.Contracts.Data;
+using LSOmni.Contracts.Data;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Base;
 using MelriVik.Omni.Inventory.Core.Domain.Items;
@@ -11,8 +11,9 @@ using MelriVik.Omni.Inventory.Core.Domain.Menu;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Database;
 using System.Threading;
-using DordaVia.Contracts.Data.Inventory;
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
+using Item = LSOmni.Contracts.Data.Inventory.Replication.Item;
+using Barcode = LSOmni.Contracts.Data.Inventory.Replication.Barcode;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 {
@@ -115,7 +116,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
         /// <summary>
         /// Upserts customers. Entries flagged Del are removed by customer ID.
         /// </summary>
-        public void AddCustomers(List<DordaVia.Contracts.Data.Inventory.Customer> customerList)
+        public void AddCustomers(List<LSOmni.Contracts.Data.Inventory.Customer> customerList)
         {
             try
             {

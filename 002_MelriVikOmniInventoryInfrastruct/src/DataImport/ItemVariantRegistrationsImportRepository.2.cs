@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mono.Data.Sqlite;
-using DordaVia.Common.Util;
-using DordaVia.DataAccess.BE;
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 {

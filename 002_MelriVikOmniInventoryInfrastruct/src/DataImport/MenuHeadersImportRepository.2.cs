@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mono.Data.Sqlite;
-using DordaVia.Common.Util;
 
 using MelriVik.Omni.Inventory.Core.Domain.Menu;
 

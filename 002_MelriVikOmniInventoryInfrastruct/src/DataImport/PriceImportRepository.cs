@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mono.Data.Sqlite;
-using DordaVia.Common.Util;
-using DordaVia.Contracts.Data.POS;
-using DordaVia.DataAccess.BE;
+using LSOmni.Contracts.Data.POS;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 {
@@ -57,7 +55,7 @@ VALUES(@STOREID,
         /// Null or empty input is a no-op. Upserts and deletes run inside one transaction that
         /// commits only after the whole list is processed.
         /// </summary>
-        public void Save(List<DordaVia.Contracts.Data.POS.Price> prices)
+        public void Save(List<LSOmni.Contracts.Data.POS.Price> prices)
         {
 
             if (prices == null || prices.Count == 0) return;

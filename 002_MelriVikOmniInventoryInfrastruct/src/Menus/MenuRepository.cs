@@ -31,7 +31,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
         public MenuTree GetMenuTree(string menuId)
         {
             MenuTree tree = new MenuTree();
-            tree.root = GetNode(menuId, null);
+            tree.Root = GetNode(menuId, null);
             return tree;
         }
 
@@ -104,11 +104,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
                 case "CHANGESTORE":
                     return new ChangeStore();
                 case "UPDMASTER":
-                    return new MasterDataUpdate(DataUpdateType.All);                    
+                    return new MasterDataUpdate(DataUpdateType.Update);                    
                 case "FULLMASTER":
                     return new MasterDataUpdate(DataUpdateType.Full);
                 case "UPDCUSTVENDOR":
-                    return new CustomerVendorDataUpdate(DataUpdateType.All);
+                    return new CustomerVendorDataUpdate(DataUpdateType.Update);
                 case "FULLCUSTVENDOR":
                     return new CustomerVendorDataUpdate(DataUpdateType.Full);
                 case "WHOAMI":
