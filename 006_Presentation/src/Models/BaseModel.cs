@@ -160,7 +160,7 @@ namespace Presentation.Models
         /// </summary>
         public static int GetErrorMessageResource(InventoryException inventoryException)
         {
-            if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.ErrCodeConnection)
+            if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.WS_CommunicationFailure)
             {
                 return Resource.String.error_code_connection;
             }
@@ -204,7 +204,7 @@ namespace Presentation.Models
             {
                 return Resource.String.error_code_server;
             }
-            else if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.ErrCodeLogin)
+            else if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.InvalidCredentials)
             {
                 return Resource.String.error_code_login;
             }
@@ -292,7 +292,7 @@ namespace Presentation.Models
             {
                 return Resource.String.error_code_item_not_initialized;
             }
-            else if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.ErrCodeItemNotFound)
+            else if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.WS_ItemNotFound)
             {
                 return Resource.String.error_code_item_not_found;
             }
@@ -336,7 +336,7 @@ namespace Presentation.Models
             {
                 return Resource.String.error_code_customer_search;
             }
-            else if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.ErrCodeCustomerNotFound)
+            else if (inventoryException.ErrorCode == MelriVik.Omni.Inventory.Core.Domain.InventoryErrorCode.WS_CustomerNotFound)
             {
                 return Resource.String.error_code_customer_search;
             }
