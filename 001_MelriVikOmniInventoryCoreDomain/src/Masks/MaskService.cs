@@ -38,7 +38,7 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Masks
 
             if (!string.IsNullOrEmpty(maskGroupId))
             {
-                Criterion maskCriteria = new Criterion("MaskGroupID", CriteriaOperator.Like, maskGroupId);
+                Criterion maskCriteria = new Criterion("GroupId", CriteriaOperator.Like, maskGroupId);
                 query.Criteria.Add(maskCriteria);
             }
             return maskRepository.MasksGetAll(query);
