@@ -5,10 +5,10 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 
-using DordaVia.Contracts.Data;
-using DordaVia.Contracts.Data.Loyalty;
-using DordaVia.Contracts.Data.POS;
-using DordaVia.Contracts.Data.Loyalty.Replication;
+using LSOmni.Contracts.Data;
+using LSOmni.Contracts.Data.Loyalty;
+using LSOmni.Contracts.Data.POS;
+using LSOmni.Contracts.Data.Loyalty.Replication;
 
 namespace GarriZo
 {
@@ -30,7 +30,7 @@ namespace GarriZo
         /// ConfigSettings. A new Shared is created on every call, so no state is kept between them.
         /// </summary>
         public string AppSettingsGetByKey(
-            DordaVia.Contracts.Data.AppSettingsKey key, 
+            LSOmni.Contracts.Data.AppSettingsKey key, 
             string languageCode)
         {
             var shared = new Shared(this.ConfigSettings);
@@ -46,7 +46,7 @@ namespace GarriZo
             return shared.Version();
         }
         
-        public DordaVia.Contracts.Data.Environment Environment()
+        public LSOmni.Contracts.Data.Environment Environment()
         {
             var shared = new Shared(this.ConfigSettings);
              
@@ -62,7 +62,7 @@ namespace GarriZo
        
         public  ImageView ImageGetById(
             string id, 
-            DordaVia.Contracts.Data.ImageSize imageSize)
+            LSOmni.Contracts.Data.ImageSize imageSize)
         {
             var shared = new Shared(this.ConfigSettings);
             return  shared.ImageGetById(id, imageSize);
@@ -740,7 +740,7 @@ namespace GarriZo
         }
         
         public bool OrderCreate(
-            DordaVia.Contracts.Data.Loyalty.Order request)
+            LSOmni.Contracts.Data.Loyalty.Order request)
         {
             var methodName = "OrderCreate";  
 

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using DordaVia.Contracts.Data;
-using DordaVia.Contracts.Data.Inventory;
-using DordaVia.Contracts.Data.Inventory.Replication;
-using DordaVia.Contracts.Data.Inventory.Requests;
-using DordaVia.Contracts.Data.Inventory.Response;
-using DocumentGetListRequest = DordaVia.Contracts.Data.Inventory.Requests.DocumentGetListRequest;
+using LSOmni.Contracts.Data;
+using LSOmni.Contracts.Data.Inventory;
+using LSOmni.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Requests;
+using LSOmni.Contracts.Data.Inventory.Response;
+using DocumentGetListRequest = LSOmni.Contracts.Data.Inventory.Requests.DocumentGetListRequest;
 
 namespace GarriZo
 {
@@ -30,7 +30,7 @@ namespace GarriZo
             return new Shared(ConfigSettings).Version();
         }
 
-        public DordaVia.Contracts.Data.Environment Environment()
+        public LSOmni.Contracts.Data.Environment Environment()
         {
             return new Shared(ConfigSettings).Environment();
         }

@@ -2,12 +2,12 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Globalization;
-using DordaVia.Contracts.Data;
-using DordaVia.Contracts.Data.POS;
+using LSOmni.Contracts.Data;
+using LSOmni.Contracts.Data.POS;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
-using DordaVia.Contracts.Data.Loyalty;
-using DordaVia.Contracts.Data.POS.Menu;
+using LSOmni.Contracts.Data.Loyalty;
+using LSOmni.Contracts.Data.POS.Menu;
 
 
 namespace GarriZo
@@ -51,7 +51,7 @@ namespace GarriZo
             return shared.Version();
         }
 
-        public DordaVia.Contracts.Data.Environment Environment()
+        public LSOmni.Contracts.Data.Environment Environment()
         {
             var shared = new Shared(this.ConfigSettings);
             return shared.Environment();

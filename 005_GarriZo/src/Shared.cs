@@ -17,7 +17,7 @@ namespace GarriZo
         /// <summary>
         /// Construct base object and pass base settings for this object
         /// </summary>
-        public Shared(LSOmni.Contracts.Data.Config configSettings)
+        public Shared(Config configSettings)
         {
             // Every request this class sends depends on these settings, so they have to be set
             // before any call is made.
