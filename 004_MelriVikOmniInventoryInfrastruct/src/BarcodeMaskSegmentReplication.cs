@@ -1,4 +1,4 @@
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
 using GarriZo;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;

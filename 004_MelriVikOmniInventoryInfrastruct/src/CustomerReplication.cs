@@ -2,14 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using DordaVia.Contracts.Data.Inventory;
+using LSOmni.Contracts.Data.Inventory;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
 using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
+using Store = MelriVik.Omni.Inventory.Core.Domain.Terminals.Store;
+using Terminal = MelriVik.Omni.Inventory.Core.Domain.Terminals.Terminal;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 {
@@ -56,7 +58,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 do
                 {
-                    List<DordaVia.Contracts.Data.Inventory.Customer> data = ReplicateCustomers(dataUpdateType, storeId, terminalId, ref lastRecordKey, ref finished);
+                    List<LSOmni.Contracts.Data.Inventory.Customer> data = ReplicateCustomers(dataUpdateType, storeId, terminalId, ref lastRecordKey, ref finished);
                     TotalCount += data.Count();
 
                     // Local customers are cleared only on the first batch of a first-ever sync, so
@@ -103,14 +105,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
             }
         }
 
-        private List<DordaVia.Contracts.Data.Inventory.Customer> ReplicateCustomers(DataUpdateType dataUpdateType, string storeId, string terminalId, ref string lastRecordKey, 
+        private List<LSOmni.Contracts.Data.Inventory.Customer> ReplicateCustomers(DataUpdateType dataUpdateType, string storeId, string terminalId, ref string lastRecordKey, 
             ref bool isFinal)
         {
             Store store = new Store(storeId);
             Terminal terminal = new Terminal(terminalId);
             XmlDocument xmlDoc = new XmlDocument();
             GarriZo.Inventory request = new GarriZo.Inventory();
-            List<DordaVia.Contracts.Data.Inventory.Customer> list = null;
+            List<LSOmni.Contracts.Data.Inventory.Customer> list = null;
 
             var xmlRequest = xmlCreator.CreateCustomerDataRequestXML(dataUpdateType, lastRecordKey, terminal, store);
 
@@ -146,7 +148,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
             return list;
         }
 
-        private void SaveToSql(List<DordaVia.Contracts.Data.Inventory.Customer> data)
+        private void SaveToSql(List<LSOmni.Contracts.Data.Inventory.Customer> data)
         {
             for (int i = 1; i <= sqlRetryCounter; i++)
             {
@@ -169,14 +171,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
             importRepository.DeleteAll();
         }
 
-        private List<DordaVia.Contracts.Data.Inventory.Customer> ParseCustomers(XmlNodeList customers)
+        private List<LSOmni.Contracts.Data.Inventory.Customer> ParseCustomers(XmlNodeList customers)
         {
-            var customerList = new List<DordaVia.Contracts.Data.Inventory.Customer>();
-            DordaVia.Contracts.Data.Inventory.Customer customer = null;
+            var customerList = new List<LSOmni.Contracts.Data.Inventory.Customer>();
+            LSOmni.Contracts.Data.Inventory.Customer customer = null;
 
             foreach (XmlNode customerNode in customers)
             {
-                customer = new DordaVia.Contracts.Data.Inventory.Customer();
+                customer = new LSOmni.Contracts.Data.Inventory.Customer();
                 foreach (XmlNode row in customerNode.ChildNodes)
                 {
                     switch (row.Name)

@@ -9,7 +9,7 @@ using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
 using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 {

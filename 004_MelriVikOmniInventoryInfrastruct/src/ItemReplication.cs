@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using DordaVia.Contracts.Data.Inventory.Replication;
+using LSOmni.Contracts.Data.Inventory.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
 using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
-using Item = DordaVia.Contracts.Data.Inventory.Replication.Item;
+using Item = LSOmni.Contracts.Data.Inventory.Replication.Item;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using DordaVia.Contracts.Data.POS;
+using LSOmni.Contracts.Data.POS;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
@@ -113,14 +113,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
         /// Fetches one batch and updates lastRecordKey and recordsRemaining through their ref
         /// parameters.
         /// </summary>
-        private List<DordaVia.Contracts.Data.POS.Price> ReplicatePrices(DataUpdateType dataUpdateType, string storeId, ref string lastRecordKey, ref int recordsRemaining)
+        private List<LSOmni.Contracts.Data.POS.Price> ReplicatePrices(DataUpdateType dataUpdateType, string storeId, ref string lastRecordKey, ref int recordsRemaining)
         {
             bool fullReplication = (dataUpdateType == DataUpdateType.Yearly);
 
             string currencyCode = "";
             int batchSize = 5000;
 
-            List<DordaVia.Contracts.Data.POS.Price> data = new List<DordaVia.Contracts.Data.POS.Price>();
+            List<LSOmni.Contracts.Data.POS.Price> data = new List<LSOmni.Contracts.Data.POS.Price>();
             for (int i = 1; i <= retryCounter; i++)
             {
                 try
