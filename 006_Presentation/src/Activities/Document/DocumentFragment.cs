@@ -136,8 +136,8 @@ namespace Presentation.Activities.Document
             filterNames = new List<string>
             {
                 GetString(Resource.String.lbl_all),
-                GetString(Resource.String.lbl_not_entered),
-                GetString(Resource.String.lbl_entered)
+                GetString(Resource.String.lbl_entered),
+                GetString(Resource.String.lbl_not_entered)
             };
 
             documentFilterSpinner = view.FindViewById<Spinner>(Resource.Id.documentFilterSpinner);
