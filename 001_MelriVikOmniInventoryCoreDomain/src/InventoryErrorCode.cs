@@ -184,6 +184,12 @@ namespace MelriVik.Omni.Inventory.Core.Domain
         ErrDeliveryAddressIsBlocked,
         ErrShipToAddressIsBlocked,
         ErrItemIsBlocked,
-        ErrVariantIsBlocked
+        ErrVariantIsBlocked,
+        /// <summary>
+        /// Service faults the web-service layer passes on (BaseWSRepository.HandleException).
+        /// </summary>
+        InvalidServiceUrl,
+        LicenseExceeded,
+        CentralTransactionError
     }
 }
