@@ -14,9 +14,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 {
     /// <summary>
     /// Copies barcode masks from the back-office service into the local SQLite table in batches,
-    /// resuming from the key kept in the BarcodeMasks data sync record.
+    /// resuming from the key kept in the BarcodeMask data sync record.
     /// </summary>
-    class BarcodeMaskReplication : BaseReplication, IBarcodeReplication
+    class BarcodeMaskReplication : BaseReplication, IBarcodeMaskReplication
     {
         #region Variables
 
@@ -53,8 +53,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                var lastDataSyncKey = LastDataSync(DataSyncCode.BarcodeMasks);
-                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Delta; }
+                var lastDataSyncKey = LastDataSync(DataSyncCode.BarcodeMask);
+                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Update; }
 
                 if (lastDataSyncKey != null)
                 {
@@ -84,7 +84,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     Console.WriteLine("Barcode Mask " + count + "/" + TotalCount);
 
                     // Sets InitialReplicationDone when recordsRemaining is 0
-                    SaveToDataSync(DataSyncCode.BarcodeMasks, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
+                    SaveToDataSync(DataSyncCode.BarcodeMask, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
 
                     numberOfTries++;
                 }
@@ -94,7 +94,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // than the data running out.
                 if (recordsRemaining > 0 && numberOfTries >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.TooManyCalls);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -104,10 +104,10 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 SaveToLog("BarcodeMaskReplication.Replicate", exMessage, ex);
 
 
-                // Inventory exceptions keep their own error code, such as TooManyCalls; any other
+                // Inventory exceptions keep their own error code, such as Replication_BatchSizeToSmallError; any other
                 // failure is wrapped under the BarcodeMask code.
                 if (ex is InventoryException) { throw ex; }
-                throw new InventoryException(InventoryErrorCode.BarcodeMask, ex);
+                throw new InventoryException(InventoryErrorCode.Replication_ReplicateBarcodeMaskError, ex);
             }
         }
 

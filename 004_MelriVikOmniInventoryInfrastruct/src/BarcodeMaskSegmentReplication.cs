@@ -16,7 +16,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
     /// Copies barcode mask segments into the local SQLite table in batches, resuming from the key
     /// kept in the BarcodeMaskSegments data sync record.
     /// </summary>
-    class BarcodeMaskSegmentReplication : BaseReplication, IBarcodeReplication
+    class BarcodeMaskSegmentReplication : BaseReplication, IBarcodeMaskSegmentReplication
     {
         #region Variables
 
@@ -52,8 +52,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                var lastDataSyncKey = LastDataSync(DataSyncCode.BarcodeMaskSegments);
-                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Delta; }
+                var lastDataSyncKey = LastDataSync(DataSyncCode.BarcodeMaskSegment);
+                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Update; }
 
                 if (lastDataSyncKey != null)
                 {
@@ -83,7 +83,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     Console.WriteLine("Barcode Mask Segment " + count + "/" + TotalCount);
 
                     // Sets InitialReplicationDone when recordsRemaining is 0
-                    SaveToDataSync(DataSyncCode.BarcodeMaskSegments, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
+                    SaveToDataSync(DataSyncCode.BarcodeMaskSegment, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
 
                     numberOfTries++;
                 }
@@ -92,7 +92,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // Remaining rows after the loop can only mean the 500-call limit stopped it.
                 if (recordsRemaining > 0 && numberOfTries >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.TooManyCalls);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -105,7 +105,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // InventoryException passes through unchanged; anything else is wrapped as a
                 // BarcodeMaskSegment error.
                 if (ex is InventoryException) { throw ex; }
-                throw new InventoryException(InventoryErrorCode.BarcodeMaskSegment, ex);
+                throw new InventoryException(InventoryErrorCode.Replication_ReplicateBarcodeMaskSegmentError, ex);
             }
         }
 

@@ -14,7 +14,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 {
     /// <summary>
     /// Copies barcodes into the local SQLite table in batches, resuming from the key kept in the
-    /// Barcodes data sync record.
+    /// Barcode data sync record.
     /// </summary>
     class BarcodeReplication : BaseReplication, IBarcodeReplication
     {
@@ -52,8 +52,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                var lastDataSyncKey = LastDataSync(DataSyncCode.Barcodes);
-                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Delta; }
+                var lastDataSyncKey = LastDataSync(DataSyncCode.Barcode);
+                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Update; }
 
                 if (lastDataSyncKey != null)
                 {
@@ -83,7 +83,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     Console.WriteLine("Barcode " + count + "/" + TotalCount);
 
                     // Sets InitialReplicationDone when recordsRemaining is 0
-                    SaveToDataSync(DataSyncCode.Barcodes, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
+                    SaveToDataSync(DataSyncCode.Barcode, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
 
                     numberOfTries++;
                 }
@@ -92,7 +92,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // The loop ending with records remaining means the call cap was reached.
                 if (recordsRemaining > 0 && numberOfTries >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.TooManyCalls);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -106,7 +106,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // InventoryException is rethrown as is; any other exception is wrapped with the
                 // Barcode error code.
                 if (ex is InventoryException) { throw ex; }
-                throw new InventoryException(InventoryErrorCode.Barcode, ex);
+                throw new InventoryException(InventoryErrorCode.Replication_ReplicateBarcodeError, ex);
             }
         }
 

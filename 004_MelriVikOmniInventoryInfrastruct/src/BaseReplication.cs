@@ -1,6 +1,5 @@
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
-using MelriVik.Omni.Inventory.Core.Domain.DataSyncs.ActionItems;
 using MelriVik.Omni.Inventory.Core.Domain.Logger;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Database;
@@ -70,7 +69,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             // A full run counts as done once the count reaches the total, for example 500 of 500;
             // a delta run always counts as done.
-            if (dataUpdateType == DataUpdateType.Delta || count == totalCount)
+            if (dataUpdateType == DataUpdateType.Update || count == totalCount)
             {
                 dataSync.InitialReplicationDone = true;
             }
@@ -89,7 +88,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             // Callers pass recordsRemaining == 0, so a full run is marked done only after its last
             // batch.
-            dataSync.InitialReplicationDone = (dataUpdateType == DataUpdateType.Delta || initialReplicationDone);
+            dataSync.InitialReplicationDone = (dataUpdateType == DataUpdateType.Update || initialReplicationDone);
 
             iDataSyncRepository.DataSyncSave(dataSync);
         }

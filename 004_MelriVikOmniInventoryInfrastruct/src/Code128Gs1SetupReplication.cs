@@ -51,8 +51,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                var lastDataSyncKey = LastDataSync(DataSyncCode.Code128Gs1Setup);
-                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Delta; }
+                var lastDataSyncKey = LastDataSync(DataSyncCode.Code128Setup);
+                if (lastDataSyncKey != null && lastDataSyncKey.InitialReplicationDone) { dataUpdateType = DataUpdateType.Update; }
 
                 if (lastDataSyncKey != null)
                 {
@@ -78,7 +78,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     if (TotalCount == 0) { TotalCount = code128Setups.Count() + recordsRemaining; } // Fetch total count only once
 
                     // Sets InitialReplicationDone when recordsRemaining is 0
-                    SaveToDataSync(DataSyncCode.Code128Gs1Setup, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
+                    SaveToDataSync(DataSyncCode.Code128Setup, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
 
                     numberOfTries++;
                 }
@@ -86,7 +86,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 if (recordsRemaining > 0 && numberOfTries >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.TooManyCalls);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -99,7 +99,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // InventoryException propagates unchanged; any other exception is wrapped before
                 // rethrowing.
                 if (ex is InventoryException) { throw ex; }
-                throw new InventoryException(InventoryErrorCode.BarcodeMask, ex);
+                throw new InventoryException(InventoryErrorCode.Replication_ReplicateBarcodeMaskError, ex);
             }
         }
 

@@ -60,14 +60,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     SaveToSql(data);
                     // The last record key is empty because every run reloads the full set instead
                     // of resuming from a key.
-                    SaveToDataSync(DataSyncCode.CountingArea, data.Count(), TotalCount, "", DataUpdateType.Initial);
+                    SaveToDataSync(DataSyncCode.CountingArea, data.Count(), TotalCount, "", DataUpdateType.Full);
                     batchCounter++;
 
                 } while (totalRecordsRemaining > 0 && batchCounter < 500);
 
                 if (totalRecordsRemaining > 0 && batchCounter >= 500)   //Something has gone wrong
                 {
-                    throw new InventoryException(InventoryErrorCode.ErrorDuringReplication);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
                 
             }
@@ -77,14 +77,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 SaveToLog("CountingAreaReplication.Replicate", extraErrorMessage, ex);
 
                 // InventoryExceptions are rethrown as they are so that their specific code
-                // survives; any other failure is wrapped in FailedToReplicateCountingAreas.
+                // survives; any other failure is wrapped in Replication_ReplicateCountingAreaError.
                 if (ex is InventoryException)
                 {
                     throw ex;
                 }
                 else
                 {
-                    throw new InventoryException(InventoryErrorCode.FailedToReplicateCountingAreas, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateCountingAreaError, ex);
                 }
             }
         }
@@ -106,11 +106,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     // document again and does not fetch it again.
                     if (XmlDoc == null)
                     {
+                        // XmlDoc is kept only once the reply has loaded and carries no NAV error, so a
+                        // failed reply is fetched again on the next retry.
                         var response = request.WebRequest(xmlRequest);
-                        XmlDoc = new XmlDocument();
-                        XmlDoc.XmlResolver = null;
-                        XmlDoc.LoadXml(response);
-                        HandleXmlFromNav(XmlDoc);
+                        XmlDocument doc = new XmlDocument();
+                        doc.XmlResolver = null;
+                        doc.LoadXml(response);
+                        HandleXmlFromNav(doc);
+                        XmlDoc = doc;
                     }
 
                     list = ParseCountingArea(XmlDoc.GetElementsByTagName("Counting_-_Area"));    

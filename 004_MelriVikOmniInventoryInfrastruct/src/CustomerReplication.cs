@@ -40,17 +40,17 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
             {
                 var lastDataSync = LastDataSync(DataSyncCode.Customer);
 
-                // When no earlier sync has finished its initial pass, this run stays Initial.
+                // When no earlier sync has finished its initial pass, this run stays Full.
                 if (lastDataSync != null && lastDataSync.InitialReplicationDone)
-                    dataUpdateType = DataUpdateType.Full;
+                    dataUpdateType = DataUpdateType.Update;
                 else
-                    dataUpdateType = DataUpdateType.Initial;
+                    dataUpdateType = DataUpdateType.Full;
 
                 if (lastDataSync != null)
                 {
-                    // An Initial sync always restarts from an empty key, so a partly done initial
+                    // A Full sync always restarts from an empty key, so a partly done initial
                     // load is fetched again from the start instead of resumed.
-                    if (lastDataSync.DataUpdateType == DataUpdateType.Initial)
+                    if (lastDataSync.DataUpdateType == DataUpdateType.Full)
                         lastRecordKey = "";
                     else
                         lastRecordKey = lastDataSync.LastRecordKey;
@@ -62,9 +62,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     TotalCount += data.Count();
 
                     // Local customers are cleared only on the first batch of a first-ever sync, so
-                    // a rerun after an interrupted Initial sync does not remove rows that were
+                    // a rerun after an interrupted Full sync does not remove rows that were
                     // already saved.
-                    if (dataUpdateType == DataUpdateType.Initial && batchCounter == 0 && lastDataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && batchCounter == 0 && lastDataSync == null)
                     {
                         DeleteAll();
                     }
@@ -78,15 +78,15 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 } while (!finished && batchCounter < 500);
 
-                // Marks the sync complete even after hitting the 500-batch limit; the exception
-                // below is raised only after this record is written.
-                SaveToDataSync(DataSyncCode.Customer, TotalCount, TotalCount, lastRecordKey, dataUpdateType, true);
+                // Marks the sync complete only when the last batch came; after the 500-batch limit
+                // the exception below is raised after this record is written.
+                SaveToDataSync(DataSyncCode.Customer, TotalCount, TotalCount, lastRecordKey, dataUpdateType, finished);
 
                 // With 500 batches the loop gives up, which guards against a server that never
                 // sends Final.
                 if (!finished && batchCounter >= 500)   //Something has gone wrong
                 {
-                    throw new InventoryException(InventoryErrorCode.ErrorDuringReplication);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -100,7 +100,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 }
                 else
                 {
-                    throw new InventoryException(InventoryErrorCode.FailedToReplicateCustomer, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateCustomerError, ex);
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
         public void Replicate(string storeId, string terminalId)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.Initial;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             var batchCounter = 0;
@@ -37,12 +37,12 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                var lastDataSync = LastDataSync(DataSyncCode.ExtVariantValues);
+                var lastDataSync = LastDataSync(DataSyncCode.ExtendedVariant);
 
-                // Once an initial replication has finished, later runs request Full updates; the
-                // saved key is always reused, even for an Initial sync that was interrupted.
+                // Once an initial replication has finished, later runs are Update runs; the
+                // saved key is always reused, even for a Full sync that was interrupted.
                 if (lastDataSync != null && lastDataSync.InitialReplicationDone)
-                    dataUpdateType = DataUpdateType.Full;
+                    dataUpdateType = DataUpdateType.Update;
 
                 if (lastDataSync != null)
                     lastRecordKey = lastDataSync.LastRecordKey;
@@ -51,7 +51,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 {
                     // The table is cleared only when no sync record exists yet, and before the
                     // first fetch, so a failed first request leaves an empty table.
-                    if (dataUpdateType == DataUpdateType.Initial && batchCounter == 0 && lastDataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && batchCounter == 0 && lastDataSync == null)
                     {
                         DeleteAll();
                     }
@@ -69,14 +69,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                     // The sync is marked complete only when the server reports that no records
                     // remain.
-                    SaveToDataSync(DataSyncCode.ExtVariantValues, totalCounter, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
+                    SaveToDataSync(DataSyncCode.ExtendedVariant, totalCounter, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);
                     batchCounter++;
 
                 } while (recordsRemaining > 0 && batchCounter < 500);
 
                 if (recordsRemaining > 0 && batchCounter >= 500)   //Something has gone wrong
                 {
-                    throw new InventoryException(InventoryErrorCode.ErrorDuringReplication);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -90,14 +90,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 }
                 else
                 {
-                    throw new InventoryException(InventoryErrorCode.FailedToReplicateExtVariantValues, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateExtendedVariantValuesError, ex);
                 }
             }
         }
 
         private List<ExtendedVariant> ReplicateExtVariantValues(DataUpdateType dataUpdateType, string storeId, string terminalId, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool initial = dataUpdateType == DataUpdateType.Initial;
+            bool initial = dataUpdateType == DataUpdateType.Full;
             var lastKey = "";
             var numberOfRecsWanted = 0;
             

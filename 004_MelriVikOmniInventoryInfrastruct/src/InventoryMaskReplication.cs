@@ -59,16 +59,16 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     }
 
                     SaveToSql(data);
-                    // The sync is always recorded as Initial with an empty key, because masks are
+                    // The sync is always recorded as Full with an empty key, because masks are
                     // reloaded in full on every run.
-                    SaveToDataSync(DataSyncCode.InventoryMask, data.Count(), TotalCount, "", DataUpdateType.Initial);
+                    SaveToDataSync(DataSyncCode.Mask, data.Count(), TotalCount, "", DataUpdateType.Full);
                     batchCounter++;
 
                 } while (totalRecordsRemaining > 0 && batchCounter < 500);
 
                 if (totalRecordsRemaining > 0 && batchCounter >= 500)   //Something has gone wrong
                 {
-                    throw new InventoryException(InventoryErrorCode.ErrorDuringReplication);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
                 
             }
@@ -78,14 +78,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 SaveToLog("InventoryMaskReplication.Replicate", extraErrorMessage, ex);
 
                 // InventoryExceptions pass through unchanged; any other exception is wrapped as
-                // FailedToReplicateMasks after it has been logged.
+                // Replication_ReplicateInventoryMaskError after it has been logged.
                 if (ex is InventoryException)
                 {
                     throw ex;
                 }
                 else
                 {
-                    throw new InventoryException(InventoryErrorCode.FailedToReplicateMasks, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateInventoryMaskError, ex);
                 }
             }
         }
@@ -107,11 +107,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     // reparses the same document and does not request it again.
                     if (XmlDoc == null)
                     {
+                        // XmlDoc is kept only once the reply has loaded and carries no NAV error, so a
+                        // failed reply is fetched again on the next retry.
                         var response = request.WebRequest(xmlRequest);
-                        XmlDoc = new XmlDocument();
-                        XmlDoc.XmlResolver = null;
-                        XmlDoc.LoadXml(response);
-                        HandleXmlFromNav(XmlDoc);
+                        XmlDocument doc = new XmlDocument();
+                        doc.XmlResolver = null;
+                        doc.LoadXml(response);
+                        HandleXmlFromNav(doc);
+                        XmlDoc = doc;
                     }
 
                     list = ParseInventoryMasks(XmlDoc.GetElementsByTagName("Inventory_Masks"));

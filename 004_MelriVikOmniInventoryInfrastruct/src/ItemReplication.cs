@@ -28,7 +28,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
         public void Replicate(string storeId, string terminalId)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.Initial;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             var batchCounter = 0;
@@ -39,10 +39,10 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
             {
                 var lastDataSync = LastDataSync(DataSyncCode.Item);
 
-                // After the initial load has completed, runs request Full updates; otherwise they
-                // stay Initial and resume from the saved key.
+                // After the initial load has completed, runs are Update runs; otherwise they
+                // stay Full and resume from the saved key.
                 if (lastDataSync != null && lastDataSync.InitialReplicationDone)
-                    dataUpdateType = DataUpdateType.Full;
+                    dataUpdateType = DataUpdateType.Update;
 
                 if (lastDataSync != null)
                     lastRecordKey = lastDataSync.LastRecordKey;
@@ -51,7 +51,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 {
                     // Items are cleared only on the first batch of a first-ever sync and before
                     // any fetch, so rows kept from an interrupted run survive.
-                    if (dataUpdateType == DataUpdateType.Initial && batchCounter == 0 && lastDataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && batchCounter == 0 && lastDataSync == null)
                     {
                         DeleteAll();
                     }
@@ -76,7 +76,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 if (recordsRemaining > 0 && batchCounter >= 500)   //Something has gone wrong
                 {
-                    throw new InventoryException(InventoryErrorCode.ErrorDuringReplication);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError);
                 }
             }
             catch (Exception ex)
@@ -90,14 +90,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 }
                 else
                 {
-                    throw new InventoryException(InventoryErrorCode.FailedToReplicateItem, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateItemError, ex);
                 }
             }
         }
 
         private List<Item> ReplicateItems(DataUpdateType dataUpdateType, string storeId, string terminalId, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool initial = dataUpdateType == DataUpdateType.Initial;
+            bool initial = dataUpdateType == DataUpdateType.Full;
             var lastKey = "";
             var numberOfRecsWanted = 0;
             

@@ -27,7 +27,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
         public void Replicate(String storeId, String terminalId)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.FULL;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             String lastRecordKey = "";                                          //lastRecordKey
             Int32 recordsRemaining = 0;                                         //recordsRemaining
             Int32 replicationCount = 0;
@@ -36,11 +36,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                DataSync dataSync = LastDataSync(DataSyncCode.ItemUnitOfMeasure);
-                // A finished initial load switches to incremental (NEW) requests. Otherwise the
-                // load stays FULL, and it resumes from the stored key if one exists.
+                DataSync dataSync = LastDataSync(DataSyncCode.UOM);
+                // A finished initial load switches to incremental (Update) requests. Otherwise the
+                // load stays Full, and it resumes from the stored key if one exists.
                 if (dataSync != null && dataSync.InitialReplicationDone == true)
-                    dataUpdateType = DataUpdateType.NEW;
+                    dataUpdateType = DataUpdateType.Update;
 
                 if (dataSync != null)
                     lastRecordKey = dataSync.LastRecordKey;
@@ -48,9 +48,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 do
                 {
                     // Existing rows are wiped only on the first batch of a load that has never
-                    // been started. A FULL load that was interrupted keeps what it saved and
+                    // been started. A Full load that was interrupted keeps what it saved and
                     // continues.
-                    if (dataUpdateType == DataUpdateType.FULL)
+                    if (dataUpdateType == DataUpdateType.Full)
                         if (replicationCount == 0 && dataSync == null)
                             DeleteAll();
 
@@ -67,13 +67,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                     // The sync record is saved after every batch, so a crash loses at most the
                     // current batch. The final flag is set only when nothing remains.
-                    SaveToDataSync(DataSyncCode.ItemUnitOfMeasure, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);  //SAVE TO DataSync
+                    SaveToDataSync(DataSyncCode.UOM, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);  //SAVE TO DataSync
                     replicationCount++;  
                 }
                 while (recordsRemaining > 0 && replicationCount < 500);
 
                 if (recordsRemaining > 0 && replicationCount >= 500)
-                    throw new InventoryException(InventoryErrorCode.ReplicationContinueError, null);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);
             }
             catch (Exception ex)
             {
@@ -85,13 +85,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 if (ex is InventoryException)
                     throw ex;
                 else
-                    throw new InventoryException(InventoryErrorCode.ItemUnitOfMeasureReplicateError, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateItemUnitOfMeasureError, ex);
             }
         }
 
         private List<UnitOfMeasureDTO> ReplicateItemVariants(DataUpdateType dataUpdateType, String storeId, String terminalId, ref String lastRecordKey, ref Int32 recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FULL;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             String batchId = "";
             Int32 batchSize = 0;
 

@@ -27,7 +27,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
         public void Replicate(String storeId, String terminalId)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.FULL;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             String lastRecordKey = "";                                          //lastRecordKey
             Int32 recordsRemaining = 0;                                         //recordsRemaining
             Int32 replicationCount = 0;
@@ -36,11 +36,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             try
             {
-                DataSync dataSync = LastDataSync(DataSyncCode.ItemVariant);
+                DataSync dataSync = LastDataSync(DataSyncCode.Variant);
                 // Once the initial load is done, later runs request only new or changed rows,
                 // starting from the stored key.
                 if (dataSync != null && dataSync.InitialReplicationDone == true)
-                    dataUpdateType = DataUpdateType.NEW;
+                    dataUpdateType = DataUpdateType.Update;
 
                 if (dataSync != null)
                     lastRecordKey = dataSync.LastRecordKey;
@@ -48,8 +48,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 do
                 {
                     // The table is emptied only on the first batch when no sync record exists. An
-                    // interrupted FULL load keeps its rows and resumes.
-                    if (dataUpdateType == DataUpdateType.FULL)
+                    // interrupted Full load keeps its rows and resumes.
+                    if (dataUpdateType == DataUpdateType.Full)
                         if (replicationCount == 0 && dataSync == null)
                             DeleteAll();
 
@@ -66,13 +66,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                     // Progress is stored after each batch. Completion is marked only when
                     // recordsRemaining is 0.
-                    SaveToDataSync(DataSyncCode.ItemVariant, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);  //SAVE TO DataSync
+                    SaveToDataSync(DataSyncCode.Variant, count, TotalCount, lastRecordKey, dataUpdateType, recordsRemaining == 0);  //SAVE TO DataSync
                     replicationCount++;
                 }
                 while (recordsRemaining > 0 && replicationCount < 500);
 
                 if (recordsRemaining > 0 && replicationCount >= 500)
-                    throw new InventoryException(InventoryErrorCode.ReplicationContinueError, null);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);
             }
             catch (Exception ex)
             {
@@ -82,13 +82,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 if (ex is InventoryException)
                     throw ex;
                 else
-                    throw new InventoryException(InventoryErrorCode.ItemVariantReplicateError, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateItemVariantError, ex);
             }
         }
 
         private List<ItemVariantRegistration> ReplicateItemVariants(DataUpdateType dataUpdateType, String storeId, String terminalId, ref String lastRecordKey, ref Int32 recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FULL;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             String batchId = "";
             Int32 batchSize = 0;
 

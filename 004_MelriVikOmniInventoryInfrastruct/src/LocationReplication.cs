@@ -49,16 +49,16 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                         DeleteAll(); 
 
                     SaveToSql(data);                                
-                    // An empty key and FULL are stored because locations are always replaced as a
+                    // An empty key and Full are stored because locations are always replaced as a
                     // whole.
-                    SaveToDataSync(DataSyncCode.InventoryLocations, data.Count(), TotalCount, "", DataUpdateType.FULL);    
+                    SaveToDataSync(DataSyncCode.Location, data.Count(), TotalCount, "", DataUpdateType.Full);    
 
                     replicationCount++;
                 }
                 while (recordsRemaining > 0 && replicationCount < 500);
 
                 if (recordsRemaining > 0 && replicationCount >= 500)
-                    throw new InventoryException(InventoryErrorCode.ReplicationContinueError, null);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);
             }
             catch (Exception ex)
             {
@@ -68,14 +68,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 if (ex is InventoryException)
                     throw ex;
                 else
-                    throw new InventoryException(InventoryErrorCode.LocationReplicateError, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateLocationError, ex);
             }
         }
 
         private List<Location> ReplicateStores(String storeId, String terminalId, String mobileDeviceId)
         {
             // Building these objects can throw before any request is made. That exception is
-            // wrapped as LocationReplicateError.
+            // wrapped as Replication_ReplicateLocationError.
             Store store = new Store(storeId); //may throw exception
             Terminal terminal = new Terminal(terminalId); //may throw exception
             MobileDevice device = new MobileDevice();
@@ -94,10 +94,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     // document is kept on this object even if parsing later fails.
                     if (XmlDoc == null)
                     {
+                        // XmlDoc is kept only once the reply has loaded and carries no NAV error, so a
+                        // failed reply is fetched again on the next retry.
                         string s = connection.WebRequest(xml);
-                        XmlDoc = new XmlDocument();
-                        XmlDoc.LoadXml(s);                     
-                        HandleXmlFromNav(XmlDoc);    //Check for server version and Nav Errors
+                        XmlDocument doc = new XmlDocument();
+                        doc.LoadXml(s);                     
+                        HandleXmlFromNav(doc);    //Check for server version and Nav Errors
+                        XmlDoc = doc;
                     }
 
                     inventoryLocations = ParseInventoryLocations(XmlDoc.GetElementsByTagName("Inventory_Location_List"));

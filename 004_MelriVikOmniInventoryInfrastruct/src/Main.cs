@@ -1,36 +1,45 @@
 using System;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
-using MelriVik.Omni.Inventory.Core.Domain.Orders;
 using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Core.Domain.Locations;
-using MelriVik.Omni.Inventory.Core.Domain.Users;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataSyncing;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Logger;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Database;
 
-namespace MelriVik.Omni.Inventory.Infrastructure.Replication
+namespace MelriVik.Omni.Inventory.Infrastructure.Replication.Main
 {
+    /// <summary>
+    /// The app's names stand beside the replication names for the same runs: All and OneList are
+    /// a Full run (whether it is a complete or an incremental load follows from the sync records
+    /// left after the caller cleared the database or not), Update is the run without master data,
+    /// and CustomerVendor and Add are the customer and vendor run.
+    /// </summary>
+    public enum ReplicationType
+    {
+        Full = 0,
+        VendorCustomer = 1,
+        NoMasterData = 2,
+        All = Full,
+        OneList = Full,
+        Update = NoMasterData,
+        CustomerVendor = VendorCustomer,
+        Add = VendorCustomer
+    }
+
     /// <summary>
     /// Entry point that runs replication groups against the local SQLite database in a fixed order.
     /// Each group clears the last-updated flag before it starts.
     /// </summary>
-    public class Main
+    public class Replication
     {
-        public enum ReplicationType
-        {
-            Full = 0,
-            VendorCustomer = 1,
-            NoMasterData = 2
-        }
-
         /// <summary>
         /// The constructor ignores all of its arguments. Connection settings come from what each
         /// replication class creates itself.
         /// </summary>
-        public Main(String deviceId, String url = "", Int32 timeOut = 10)
+        public Replication(String deviceId, String url = "", Int32 timeOut = 10)
         {
         }
 

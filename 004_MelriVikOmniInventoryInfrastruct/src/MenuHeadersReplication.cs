@@ -51,14 +51,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                         DeleteAll();
 
                     SaveToSql(data);
-                    SaveToDataSync(DataSyncCode.InventoryMenuHeaders, data.Count(), TotalCount, "", DataUpdateType.FULL);
+                    SaveToDataSync(DataSyncCode.MenuHeader, data.Count(), TotalCount, "", DataUpdateType.Full);
                     
                     replicationCount++;
                 }
                 while (recordsRemaining > 0 && replicationCount < 500);
 
                 if (recordsRemaining > 0 && replicationCount >= 500)
-                    throw new InventoryException(InventoryErrorCode.ReplicationContinueError, null);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);
             }
             catch (Exception ex)
             {
@@ -68,7 +68,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 if (ex is InventoryException)
                     throw ex;
                 else
-                    throw new InventoryException(InventoryErrorCode.MenuHeadersReplicateError, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateMenuHeaderError, ex);
             }
         }
 
@@ -90,10 +90,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     // when it is null.
                     if (XmlDoc == null)
                     {
+                        // XmlDoc is kept only once the reply has loaded and carries no NAV error, so a
+                        // failed reply is fetched again on the next retry.
                         string s = connection.WebRequest(xml);
-                        XmlDoc = new XmlDocument();
-                        XmlDoc.LoadXml(s);
-                        HandleXmlFromNav(XmlDoc);    //Check for server version and Nav Errors
+                        XmlDocument doc = new XmlDocument();
+                        doc.LoadXml(s);
+                        HandleXmlFromNav(doc);    //Check for server version and Nav Errors
+                        XmlDoc = doc;
                     }
 
                     menuHeaders = ParseMenuHeaders(XmlDoc.GetElementsByTagName("Inventory_Menus"));

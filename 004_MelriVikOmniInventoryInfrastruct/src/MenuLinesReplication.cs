@@ -7,7 +7,6 @@ using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Utils;
-using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Rental;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
@@ -68,7 +67,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     SaveToSql(data);
 
                     //Update last replication time
-                    SaveToDataSync(DataSyncCode.MenuLines, data.Count(), TotalCount, "", DataUpdateType.Yearly);
+                    SaveToDataSync(DataSyncCode.MenuLine, data.Count(), TotalCount, "", DataUpdateType.Full);
 
                     // Nothing in this class reads level after this point. Because recordsRemaining
                     // is always 0, the guard below cannot fire.
@@ -78,9 +77,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 if (recordsRemaining > 0 && level >= 500)
                 {
-                    // LogInfo is raised as an InventoryException, so the catch below rethrows it
-                    // as is and does not wrap it in errorReplicatingData.
-                    throw new InventoryException(InventoryErrorCode.LogInfo, null);    // level of replication exceeded
+                    // This is raised as an InventoryException, so the catch below rethrows it as is
+                    // and does not wrap it in Replication_ReplicateMenuLinesError.
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);    // level of replication exceeded
                 }
             }
             catch (Exception ex)
@@ -88,13 +87,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 //log error
                 string extraDetails = String.Format("storeId: {0} terminalId: {1}", storeId, terminalId);
                 // Every failure is logged with the store and terminal before it is rethrown. This
-                // includes the LogInfo exception raised above.
+                // includes the exception raised above.
                 SaveToLog("MenuLinesReplication.Replicate", extraDetails, ex);
 
                 if (ex is InventoryException)
                     throw ex;   //already handled, but we need to throw this for a log info msg
                 else
-                    throw new InventoryException(InventoryErrorCode.errorReplicatingData, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateMenuLinesError, ex);
             }
         }
 
@@ -120,13 +119,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     //when full replication, saved xml from 1st call is in xmlDoc(when single replication xmlDoc is null since xml is returned from server)
                     if (XmlDoc == null)
                     {
-                        // XmlDoc is assigned before LoadXml runs. If LoadXml throws, a fresh empty
-                        // document is still stored, and the next retry skips the request and
-                        // parses that empty document.
+                        // XmlDoc is kept only once the reply has loaded and carries no NAV error, so a
+                        // failed reply is fetched again on the next retry.
                         string xmlString = inventory.WebRequest(requestXml);
-                        this.XmlDoc = new XmlDocument();
-                        this.XmlDoc.LoadXml(xmlString);
-                        HandleXmlFromNav(XmlDoc);
+                        XmlDocument doc = new XmlDocument();
+                        doc.LoadXml(xmlString);
+                        HandleXmlFromNav(doc);
+                        XmlDoc = doc;
                     }
 
                     // When no Inventory_Menu_Lines element exists, this returns an empty list, not

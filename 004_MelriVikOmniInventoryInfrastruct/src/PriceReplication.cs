@@ -6,12 +6,10 @@ using LSOmni.Contracts.Data.POS;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
+using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Core.Domain.Utils;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
-using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Cashtransfer;
-using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Common;
-using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Common.StoresAndTerminals;
 using GarriZo;
 
 namespace MelriVik.Omni.Inventory.Infrastructure.Replication
@@ -20,7 +18,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
     /// Replicates prices in batches of 5000. A full run is done until a sync has been recorded as
     /// complete, and incremental runs are done from the saved record key after that.
     /// </summary>
-    class PriceReplication : BaseReplication
+    class PriceReplication : BaseReplication, IPriceReplication
     {
         private PriceImportRepository importRepository;
         /// <summary>
@@ -38,7 +36,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
         {
             // A run is full by default. It switches to incremental only when an earlier sync is
             // recorded with InitialReplicationDone set.
-            DataUpdateType dataUpdateType = DataUpdateType.Yearly;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
 
             string lastRecordKey = "";
 
@@ -57,7 +55,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 // We need to check if we have already done an initial replication
                 DataSync lastDataSync = LastDataSync(DataSyncCode.Price);
                 if (lastDataSync != null && lastDataSync.InitialReplicationDone)
-                    dataUpdateType = DataUpdateType.Daily;
+                    dataUpdateType = DataUpdateType.Update;
 
                 // An interrupted full run resumes from its saved key rather than starting over.
                 if (lastDataSync != null)       // We need to replicate from ChangeId of last time
@@ -66,7 +64,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 do
                 {
                     //if full replication clear table
-                    if ((dataUpdateType == DataUpdateType.Yearly) && (level == 0) && (lastDataSync == null)) 
+                    if ((dataUpdateType == DataUpdateType.Full) && (level == 0) && (lastDataSync == null)) 
                         DeleteAll();
 
                     List<Price> data = ReplicatePrices(dataUpdateType, storeId, ref lastRecordKey, ref recordsRemaining);
@@ -81,10 +79,10 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     if (TotalCount == 0)
                         TotalCount = data.Count() + recordsRemaining;
 
-                    Console.WriteLine("Barcode Mask Segment " + count + "/" + TotalCount);
+                    Console.WriteLine("Price " + count + "/" + TotalCount);
 
                     //Update last replication time
-                    SaveToDataSync(DataSyncCode.AdHocPictures, count, TotalCount,
+                    SaveToDataSync(DataSyncCode.Price, count, TotalCount,
                                                             lastRecordKey, dataUpdateType, recordsRemaining == 0);
 
                     level += 1;
@@ -93,19 +91,19 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 if (recordsRemaining > 0 && level >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.LogInfo, null);    // level of replication exceeded
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);    // level of replication exceeded
                 }
             }
             catch (Exception ex)
             {
                 //log error
                 string extraDetails = String.Format("dataUpdateType: {0} storeId: {1} - Exception message: {2}", dataUpdateType.ToString(), storeId, ex.Message);
-                SaveToLog("BarcodeMaskSegmentReplication.Replicate", extraDetails, ex);
+                SaveToLog("PriceReplication.Replicate", extraDetails, ex);
 
                 if (ex is InventoryException)
                     throw ex;   //already handled, but we need to throw this for a log info msg
                 else
-                    throw new InventoryException(InventoryErrorCode.errorReplicatingPrices, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicatePricesError, ex);
             }
         }
 
@@ -115,7 +113,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
         /// </summary>
         private List<LSOmni.Contracts.Data.POS.Price> ReplicatePrices(DataUpdateType dataUpdateType, string storeId, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = (dataUpdateType == DataUpdateType.Yearly);
+            bool fullReplication = (dataUpdateType == DataUpdateType.Full);
 
             string currencyCode = "";
             int batchSize = 5000;

@@ -6,7 +6,6 @@ using MelriVik.Omni.Inventory.Core.Domain.Replication;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Utils;
-using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Common.StoresAndTerminals;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
 using MelriVik.Omni.Inventory.Core.Domain.DataSyncs;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
@@ -61,7 +60,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     SaveToSql(data);
 
                     //Update last replication time
-                    SaveToDataSync(DataSyncCode.Staff, data.Count(), TotalCount, "", DataUpdateType.Yearly);
+                    SaveToDataSync(DataSyncCode.Staff, data.Count(), TotalCount, "", DataUpdateType.Full);
 
                     level += 1;
                 }
@@ -69,7 +68,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
                 if (recordsRemaining > 0 && level >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.LogInfo, null);    // level of replication exceeded
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);    // level of replication exceeded
                 }
             }
             catch (Exception ex)
@@ -83,7 +82,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 if (ex is InventoryException)
                     throw ex;   //already handled, but we need to throw this for a log info msg
                 else
-                    throw new InventoryException(InventoryErrorCode.errorReplicatingStaff, ex);
+                    throw new InventoryException(InventoryErrorCode.Replication_ReplicateStaffError, ex);
             }
         }
 
@@ -111,12 +110,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     //when full replication, saved xml from 1st call is in xmlDoc(when single replication xmlDoc is null since xml is returned from server)
                     if (XmlDoc == null)
                     {
-                        // XmlDoc is set before parsing. If LoadXml fails, later retries parse an
-                        // empty document instead of sending the request again.
+                        // XmlDoc is kept only once the reply has loaded and carries no NAV error, so a
+                        // failed reply is fetched again on the next retry.
                         string xmlString = inventory.WebRequest(requestXml);
-                        this.XmlDoc = new XmlDocument();
-                        this.XmlDoc.LoadXml(xmlString);
-                        HandleXmlFromNav(XmlDoc);
+                        XmlDocument doc = new XmlDocument();
+                        doc.LoadXml(xmlString);
+                        HandleXmlFromNav(doc);
+                        XmlDoc = doc;
                     }
 
                     // Returns an empty list when the response has no Staff elements.

@@ -40,14 +40,14 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 }
                 else
                 {
-                    dataUpdateType = DataUpdateType.All;
+                    dataUpdateType = DataUpdateType.Full;
                 }
 
                 // A full sync restarts from an empty key; an update resumes from the key saved by
                 // the previous run.
                 if (lastDataSync != null)
                 {
-                    if (lastDataSync.DataUpdateType == DataUpdateType.All)
+                    if (lastDataSync.DataUpdateType == DataUpdateType.Full)
                     {
                         lastRecordKey = "";
                     }
@@ -65,7 +65,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                     // Runs only on the first page of a first-ever sync, so local vendors are wiped
                     // once before the full list is written back; a resumed or later full sync
                     // keeps existing rows.
-                    if (dataUpdateType == DataUpdateType.All && i == 0 && lastDataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && i == 0 && lastDataSync == null)
                     {
                         //First import all my vendors and detect the ones that have been deleted by Navision
                         DeleteAll(); //Delete existing vendors as Navision haven't sent Action tag with value Delete
@@ -79,13 +79,13 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 }
                 while (!isFinal && i < 500);
 
-                // Marks this run as finished even when the page cap was reached; the cap is
+                // Marks this run as finished only when the final page came; the page cap is
                 // reported by the exception that follows.
-                SaveToDataSync(DataSyncCode.Vendor, TotalCount, TotalCount, lastRecordKey, dataUpdateType, true);
+                SaveToDataSync(DataSyncCode.Vendor, TotalCount, TotalCount, lastRecordKey, dataUpdateType, isFinal);
 
                 if (!isFinal && i >= 500)
                 {
-                    throw new InventoryException(InventoryErrorCode.ReplicationNotFinished, null);
+                    throw new InventoryException(InventoryErrorCode.Replication_BatchSizeToSmallError, null);
                 }
             }
             catch (Exception ex)
@@ -98,7 +98,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
                 {
                     throw ex;
                 }
-                throw new InventoryException(InventoryErrorCode.ErrorInReplication, ex);
+                throw new InventoryException(InventoryErrorCode.Replication_ReplicateVendorError, ex);
             }
         }
 

@@ -61,8 +61,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             XmlElement dataAction = doc.CreateElement("Data_Action");
 
-            // Every value other than All is sent as Update.
-            if (dataUpdateType == DataUpdateType.All)
+            // Full is sent as All; every other value is sent as Update.
+            if (dataUpdateType == DataUpdateType.Full)
             {
                 dataAction.InnerText = "All";
             }
@@ -111,7 +111,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Replication
 
             XmlElement dataAction = doc.CreateElement("Data_Action");
 
-            if (dataUpdateType == DataUpdateType.All)
+            if (dataUpdateType == DataUpdateType.Full)
             {
                 dataAction.InnerText = "All";
             }

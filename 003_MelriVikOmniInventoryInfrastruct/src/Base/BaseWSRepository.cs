@@ -15,7 +15,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Base
         /// </summary>
         protected void HandleException(Exception ex)
         {
-            InventoryErrorCode errorCode = InventoryErrorCode.UnknownError;
+            InventoryErrorCode errorCode = InventoryErrorCode.GenericError;
 
             if (ex is LSOmniException)
             {
@@ -29,7 +29,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Base
                         errorCode = InventoryErrorCode.InvalidServiceUrl;
                         break;
                     case StatusCode.ItemNotFound:                   //    6
-                        errorCode = InventoryErrorCode.ItemNotFound; 
+                        errorCode = InventoryErrorCode.WS_ItemNotFound; 
                         break;
                     case StatusCode.LicenseExceeded:                // 1670
                         errorCode = InventoryErrorCode.LicenseExceeded;
@@ -40,9 +40,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Base
 
                     #endregion
     
-                    // Any status code not listed above becomes UnknownError.
+                    // Any status code not listed above becomes GenericError.
                     default:
-                        errorCode = InventoryErrorCode.UnknownError;
+                        errorCode = InventoryErrorCode.GenericError;
                         break;
                 }
 

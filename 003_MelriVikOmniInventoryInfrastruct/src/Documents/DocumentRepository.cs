@@ -54,10 +54,10 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
 				}
 				catch (InventoryException dalException)
 				{
-					if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+					if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
 					{
 						// The original exception is kept as the inner exception.
-						throw new InventoryException(InventoryErrorCode.DocumentGetListFailure, exception);
+						throw new InventoryException(InventoryErrorCode.WS_DocumentRetrieveListError, exception);
 					}
 
 					throw dalException;
@@ -96,9 +96,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
                 }
                 catch (InventoryException dalException)
                 {
-                    if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+                    if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                     {
-                        throw new InventoryException(InventoryErrorCode.DocumentGetFailure, exception);
+                        throw new InventoryException(InventoryErrorCode.WS_DocumentRetrieveError, exception);
                     }
 
                     throw dalException;
@@ -156,11 +156,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
                     }
                     catch (InventoryException dalException)
                     {
-                        if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+                        if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                         {
                             // A communication failure here maps to DocumentGetError, not
                             // DocumentGetFailure.
-                            throw new InventoryException(InventoryErrorCode.DocumentGetError, error);
+                            throw new InventoryException(InventoryErrorCode.WS_DocumentRetrieveByRequestTypeError, error);
                         }
 
                         throw dalException;
@@ -200,9 +200,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
                 }
                 catch (InventoryException dalException)
                 {
-                    if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+                    if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                     {
-                        throw new InventoryException(InventoryErrorCode.DocumentSendFailure, exception);
+                        throw new InventoryException(InventoryErrorCode.WS_DocumentSendError, exception);
                     }
 
                     throw dalException;
@@ -252,9 +252,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
                 }
                 catch (InventoryException dalException)
                 {
-                    if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+                    if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                     {
-                        throw new InventoryException(InventoryErrorCode.ActiveDocumentValuesGetListFailure, exception);
+                        throw new InventoryException(InventoryErrorCode.WS_ActiveDocumentRetrieveListError, exception);
                     }
 
                     throw dalException;
@@ -306,9 +306,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
                 }
                 catch (InventoryException dalException)
                 {
-                    if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+                    if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                     {
-                        throw new InventoryException(InventoryErrorCode.ItemDocumentGetListFailure, exception);
+                        throw new InventoryException(InventoryErrorCode.WS_ItemDocumentRetrieveListError, exception);
                     }
 
                     throw dalException;

@@ -4,7 +4,6 @@ using MelriVik.Omni.Inventory.Core.Domain.Masks;
 using MaskLC = LSOmni.Contracts.Data.Inventory;
 using MaskDO = MelriVik.Omni.Inventory.Core.Domain.Masks.Mask;
 using MaskLineLC = LSOmni.Contracts.Data.Inventory;
-using MaskLineDO = MelriVik.Omni.Inventory.Core.Domain.Masks.MaskLine;
 using JournalLC = LSOmni.Contracts.Data.Inventory;
 using JournalDO = MelriVik.Omni.Inventory.Core.Domain.Masks.Journal;
 using JournalLineLC = LSOmni.Contracts.Data.Inventory;

@@ -39,7 +39,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Inventory
             catch (Exception exception)
             {
                 // HandleException is expected to throw an InventoryException. A generic
-                // communication failure is narrowed to TransactionSendFailure, and the original
+                // communication failure is narrowed to WS_InventoryTransactionSendError, and the original
                 // exception is kept as the inner exception.
                 try
                 {
@@ -47,9 +47,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Inventory
                 }
                 catch (InventoryException dalException)
                 {
-                    if (dalException.ErrorCode == InventoryErrorCode.ServerCommunicationFailure)
+                    if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                     {
-                        throw new InventoryException(InventoryErrorCode.TransactionSendFailure, exception);
+                        throw new InventoryException(InventoryErrorCode.WS_InventoryTransactionSendError, exception);
                     }
 
                     // Any other inventory error code is passed on unchanged.

@@ -20,7 +20,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Item
             retVal.Barcode = BuildEntity(item.Barcode);
             retVal.BaseUOM = BuildEntity(item.BaseUOM);
             retVal.Description = item.Description;
-            retVal.Description2 = item.Description;
+            retVal.Description2 = item.Description2;
             // A null unit list from the service leaves the domain list as the item constructor
             // made it, rather than failing in the loop.
             if (item.ItemUOMs != null)
@@ -94,7 +94,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Item
             retVal.Barcode = BuildEntity(item.Barcode);
             retVal.BaseUOM = BuildEntity(item.BaseUOM);
             retVal.Description = item.Description;
-            retVal.Description2 = item.Description;
+            retVal.Description2 = item.Description2;
             retVal.ItemUOMs = new List<LSOmni.Contracts.Data.Inventory.UnitOfMeasure>();
             // item.ItemUOMs is read without a null check, so the domain item must hold a non-null
             // list here.

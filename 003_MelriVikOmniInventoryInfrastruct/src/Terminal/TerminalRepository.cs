@@ -8,7 +8,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Terminal
     {
         /// <summary>
         /// Returns the RegistrationEx response unchanged, with "INV" passed as the second argument.
-        /// Every failure becomes an InventoryException with Terminal_Registration and the original
+        /// Every failure becomes an InventoryException with WS_InventoryRegistrationError and the original
         /// exception inside it.
         /// </summary>
         public string Registration(string terminalId, string uniqueDeviceId)
@@ -28,7 +28,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Terminal
                 switch (ex.StatusCode)
                 {
                     default:
-                        retEx = new Core.Domain.InventoryException(Core.Domain.InventoryErrorCode.Terminal_Registration, ex);
+                        retEx = new Core.Domain.InventoryException(Core.Domain.InventoryErrorCode.WS_InventoryRegistrationError, ex);
                         break;
                 }
                 throw retEx;
@@ -36,7 +36,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Terminal
             }
             catch (Exception ex)
             {
-                throw new Core.Domain.InventoryException(Core.Domain.InventoryErrorCode.Terminal_Registration, ex);
+                throw new Core.Domain.InventoryException(Core.Domain.InventoryErrorCode.WS_InventoryRegistrationError, ex);
             }
 
         }

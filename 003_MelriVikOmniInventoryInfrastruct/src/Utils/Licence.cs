@@ -19,12 +19,23 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Utils
             NoLicence, 
             LicenceOnDevice, 
             LicenceOnAnotherDevice, 
-            LicenceBroken
+            LicenceBroken,
+            /// <summary>
+            /// The login screen's name for LicenceOnDevice.
+            /// </summary>
+            Valid = LicenceOnDevice,
+            /// <summary>
+            /// Tested by the login screen; nothing stored here tells an expired or a blocked
+            /// licence, so IsValidLicense returns neither.
+            /// </summary>
+            Expired = 5,
+            Blocked = 6
         };
 
         /// <summary>
         /// If registration throws, the exception propagates and the stored licence is left as it
-        /// was.
+        /// was. Registration goes through the terminal replication, which also keeps the key on
+        /// the terminal row, or starts the 30-day trial when the reply holds no key.
         /// </summary>
         public static void RegisterDevice(string terminalId, string uniqueDeviceId)
         {
@@ -62,8 +73,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Utils
         
         private static string RegistrationEx(string terminalId, string uniqueDeviceId)
         {
-            var trRepo = new TerminalRepository();
-            var resp = trRepo.Registration(terminalId, uniqueDeviceId);
+            var resp = new Replication.TerminalReplication().Registration(terminalId, uniqueDeviceId);
             // A null or blank response removes the stored licence, so IsValidLicense then reports
             // NoLicence.
             if (!string.IsNullOrWhiteSpace(resp))
