@@ -27,6 +27,7 @@ namespace Tests.Sqlite
         [InlineData("5709999999990", "I1", "BOX", "RED", 0)]
         [InlineData("123456789012", "I2", "KG", "", 0)]      // 12 digits: found again with a leading 0
         [InlineData("2300042015007", "I2", "KG", "", 1.5)]   // weight mask: item 00042, 1.500 kg
+        [InlineData("2400077012503", "I1", "PCS", "", 5)]    // price mask: 12.50 at the store price 2.50
         public async Task ScannedBarcodeFindsItsItem(string scanned, string itemId, string uom, string variant, decimal qty)
         {
             var result = await service.ItemGetByBarcodeAsync(new BarcodeMaskRepository(), new PriceRepository(), "S0001", scanned);

@@ -22,7 +22,8 @@ namespace Tests.Sqlite
                 new Barcode { Id = "5701234567892", It = "I1", Uom = "PCS" },
                 new Barcode { Id = "5709999999990", It = "I1", Var = "RED", Uom = "BOX" },
                 new Barcode { Id = "0123456789012", It = "I2", Uom = "KG" },
-                new Barcode { Id = "2300042", It = "I2", Uom = "KG" }
+                new Barcode { Id = "2300042", It = "I2", Uom = "KG" },
+                new Barcode { Id = "2400077", It = "I1", Uom = "PCS" }
             };
             var units = new List<UnitOfMeasureDTO>
             {
@@ -41,16 +42,26 @@ namespace Tests.Sqlite
             new DataImportRepository().AddMasterData(items, barcodes, units, variants, values);
 
             // Weight barcodes: "23", five item digits, five quantity digits with three decimals, a
-            // check digit.
+            // check digit. Price barcodes: "24", five item digits, five price digits with two
+            // decimals, a check digit.
             new BarcodeMaskImportRepository().Save(new List<BarcodeMask>
             {
-                new BarcodeMask { Id = 1, Description = "Weight", Prefix = "23", MaskType = 1 }
+                new BarcodeMask { Id = 1, Description = "Weight", Prefix = "23", MaskType = 1 },
+                new BarcodeMask { Id = 2, Description = "Price", Prefix = "24", MaskType = 2 }
             });
             new BarcodeMaskSegmentImportRepository().Save(new List<BarcodeMaskSegment>
             {
                 new BarcodeMaskSegment { Id = 11, MaskId = 1, Number = 1, Length = 5, Char = "I" },
                 new BarcodeMaskSegment { Id = 12, MaskId = 1, Number = 2, Length = 5, Char = "Q", Decimals = 3 },
-                new BarcodeMaskSegment { Id = 13, MaskId = 1, Number = 3, Length = 1, Char = "C" }
+                new BarcodeMaskSegment { Id = 13, MaskId = 1, Number = 3, Length = 1, Char = "C" },
+                new BarcodeMaskSegment { Id = 21, MaskId = 2, Number = 1, Length = 5, Char = "I" },
+                new BarcodeMaskSegment { Id = 22, MaskId = 2, Number = 2, Length = 5, Char = "P", Decimals = 2 },
+                new BarcodeMaskSegment { Id = 23, MaskId = 2, Number = 3, Length = 1, Char = "C" }
+            });
+            // The store price of I1 for any variant and unit: the empty key parts arrive as null.
+            new PriceImportRepository().Save(new List<LSOmni.Contracts.Data.POS.Price>
+            {
+                new LSOmni.Contracts.Data.POS.Price { SI = "S0001", It = "I1", CC = "EUR", UP = 2.50m }
             });
         }
     }
