@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using MelriVik.Omni.Inventory.Core.Domain.Items;
 using MelriVik.Omni.Inventory.Core.Domain.Items.SpecialCase;
@@ -46,6 +47,17 @@ namespace Tests.Sqlite
 
             Assert.IsType<UnknownItem>(result.Item);
             Assert.Equal("4000000000000", result.Item.Id);
+        }
+
+        [Theory]
+        [InlineData("I2", "I2")]        // the item number
+        [InlineData("shirt", "I1")]     // part of the description
+        [InlineData("", "I1,I2")]       // nothing typed: every item
+        public async Task SearchFindsItemsByNumberOrDescription(string search, string expected)
+        {
+            var found = await service.ItemSeachAsync(new BarcodeMaskRepository(), new PriceRepository(), "S0001", search, false);
+
+            Assert.Equal(expected, string.Join(",", found.Select(i => i.Id).OrderBy(id => id)));
         }
 
         [Fact]
