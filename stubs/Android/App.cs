@@ -349,7 +349,7 @@ namespace Android.App
         public event EventHandler DismissEvent;
         public event EventHandler CancelEvent;
 
-        public bool IsShowing { get; private set; }
+        public bool IsShowing { get; internal set; }
 
         public void Show()
         {

@@ -234,7 +234,13 @@ namespace Android.Host
             if (wasTop && resumeNext) Top?.PerformResume();
             activity.PerformDestroy();
             lock (receivers) receivers.RemoveAll(r => r.context == activity);
-            lock (Dialogs) Dialogs.RemoveAll(d => d.Context == activity);
+            // Its windows go with it.
+            lock (Dialogs)
+            {
+                foreach (Dialog d in Dialogs.Where(d => d.Context == activity)) d.IsShowing = false;
+                Dialogs.RemoveAll(d => d.Context == activity);
+            }
+            if (Popup?.Context == activity) Popup = null;
         }
     }
 

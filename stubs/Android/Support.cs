@@ -308,9 +308,10 @@ namespace Android.Support.V7.Widget
         }
 
         internal readonly Menu Menu = new Menu();
+        internal readonly Context Context;
         internal IOnMenuItemClickListener Listener;
 
-        public PopupMenu(Context context, View anchor) { }
+        public PopupMenu(Context context, View anchor) { Context = context; }
 
         public void Inflate(int menuRes) => Inflater.InflateMenu(menuRes, Menu);
 
