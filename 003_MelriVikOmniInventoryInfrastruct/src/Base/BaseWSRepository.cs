@@ -10,8 +10,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Base
     {
         
         /// <summary>
-        /// Never returns normally: it always throws, either an InventoryException wrapping the
-        /// service fault or the exception it was given.
+        /// Never returns normally: it always throws an InventoryException, with the code of the
+        /// service fault, or WS_CommunicationFailure for any other failure (the service could not be
+        /// reached or its reply not read), which the callers turn into their own error codes.
         /// </summary>
         protected void HandleException(Exception ex)
         {
@@ -52,8 +53,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Base
             }
             else
             {
-                // Exceptions that are not service faults propagate without being translated.
-                throw ex;
+                throw new InventoryException(InventoryErrorCode.WS_CommunicationFailure, ex);
             }
         }
     
