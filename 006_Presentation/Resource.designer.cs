@@ -199,6 +199,10 @@ namespace Presentation
             public const int variantName = 2130706601;
             public const int vendorrow_itemName = 2130706602;
             public const int version = 2130706603;
+            public const int dialogItemInfo = 2130706855;
+            public const int dialogItemQty = 2130706856;
+            public const int quantityEditText = 2130706857;
+            public const int documentIdEditText = 2130706858;
         }
         public partial class Layout
         {
@@ -244,6 +248,8 @@ namespace Presentation
             public const int rowdata_vendorlookup = 2130706643;
             public const int support_list_item = 2130706644;
             public const int context_menu_item = 2130706830;
+            public const int dialog_quantity = 2130706859;
+            public const int dialog_document_search = 2130706860;
         }
         public partial class Menu
         {
@@ -457,6 +463,10 @@ namespace Presentation
             public const int menu_save = 2130706852;
             public const int menu_send = 2130706853;
             public const int menu_settings = 2130706854;
+            public const int hint_quantity = 2130706861;
+            public const int hint_document_id = 2130706862;
+            public const int dialog_counted_qty = 2130706863;
+            public const int msg_open_document = 2130706864;
         }
     }
 }
