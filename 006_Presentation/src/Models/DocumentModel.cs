@@ -221,7 +221,7 @@ namespace Presentation.Models
             try
             {
                 await this.documentService.DocumentDeleteAsync(this.localDocumentRepository, document);
-                AppData.WorksheetNumberNeedsUpdate = true;
+                AppData.DocumentNumberNeedsUpdate = true;
                 return true;
             }
             catch (Exception x)
@@ -313,7 +313,7 @@ namespace Presentation.Models
                 {
                     await this.documentService.DocumentSendAndRemoveLocallyAsync(this.localDocumentRepository, document, AppData.Terminal.Store.Id, AppData.Terminal.Id, 
                         AppData.Terminal.Staff.Id, this.remoteDocumentRepository);
-                    AppData.WorksheetNumberNeedsUpdate = true;
+                    AppData.DocumentNumberNeedsUpdate = true;
                 }
                 catch (Exception x)
                 {

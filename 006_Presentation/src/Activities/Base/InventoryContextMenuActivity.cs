@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.OS;
 using Android.Support.V4.Widget;
+using Android.Support.V4.View;
 using Android.Support.V7.Widget;
 using Android.Views;
 using MelriVik.Omni.Inventory.Core.Domain.ContextMenu;

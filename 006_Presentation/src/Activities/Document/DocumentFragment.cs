@@ -32,7 +32,7 @@ using static MelriVik.Omni.Inventory.Core.Domain.Utils.AppSettings;
 using static Presentation.Adapters.ItemLookupAdapter;
 using static Presentation.Dialogs.InventoryDialog;
 using static Presentation.Dialogs.DocumentLineDialog;
-using static Presentation.Utils.Utils;
+using Presentation.Utils.Utils;
 using static Presentation.Utils.Utils.BroadcastUtils;
 using static Presentation.Utils.Utils.CameraBarcodeScannerUtils;
 using static Presentation.Utils.Utils.ImageUtils;

@@ -10,7 +10,6 @@ using MelriVik.Omni.Inventory.Core.Domain.Items;
 using Presentation.Activities.Base;
 using Presentation.Activities.Menu;
 using Presentation.Adapters;
-using Presentation.Adapters.ViewPager;
 
 
 namespace Presentation.Activities.LocationDocument

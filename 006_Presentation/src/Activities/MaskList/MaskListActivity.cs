@@ -13,7 +13,6 @@ using MelriVik.Omni.Inventory.Core.Domain.Masks;
 using Presentation.Utils;
 using Presentation.Utils.Utils;
 using MelriVik.Omni.Inventory.Core.Domain.Base;
-using Presentation.Helpers.UI;
 using static Android.Support.V7.Widget.PopupMenu;
 
 namespace Presentation.Activities.MaskList

@@ -27,7 +27,6 @@ using Presentation.Dialogs;
 using Presentation.Activities.LocationDocument;
 using Presentation.Activities.Document;
 using Android.App;
-using Android.Views.Inputmethods;
 using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using Android.Content.PM;
 
@@ -727,13 +726,14 @@ namespace Presentation.Activities.Menu
             StartActivity(intent);
         }
         /// <summary>
-        /// Local create always opens VendorDocumentActivity, even when valueType is Customer or
-        /// Location, and no Value extra is sent.
+        /// Local create opens the document screen that matches the value type (vendor, customer or
+        /// location), and no Value extra is sent.
         /// </summary>
         private void PickCreateLocal(string locationCode, DocumentValueType valueType, string caption)
         {
             Intent intent = new Intent();
-            intent.SetClass(Activity, typeof(VendorDocumentActivity));
+            intent.SetClass(Activity, valueType == DocumentValueType.Customer ? typeof(CustomerDocumentActivity)
+                : valueType == DocumentValueType.Location ? typeof(LocationDocumentActivity) : typeof(VendorDocumentActivity));
             intent.PutExtra("LocationCode", locationCode);
             intent.PutExtra("ValueType", (int)valueType);
             intent.PutExtra("DocumentProcessType", (int)DocumentProcessType.Pick);

@@ -37,7 +37,7 @@ namespace Presentation.Activities.SelectDocument
         private DocumentProcessType documentProcessType;
         private string locationCode;
         private DocumentType documentType;
-        private ItemDocument itemDocument;
+        private MelriVik.Omni.Inventory.Core.Domain.Documents.ItemDocument itemDocument;
 
         private RecyclerView documentRecyclerView;
         private View emptyView;
@@ -67,7 +67,7 @@ namespace Presentation.Activities.SelectDocument
             // filters.
             if (Arguments.ContainsKey("ItemId"))
             {
-                itemDocument = new ItemDocument
+                itemDocument = new MelriVik.Omni.Inventory.Core.Domain.Documents.ItemDocument
                 {
                     ItemNo1 = Arguments.GetString("ItemId", string.Empty),
                     ItemNo2 = Arguments.GetString("ItemId2", string.Empty),

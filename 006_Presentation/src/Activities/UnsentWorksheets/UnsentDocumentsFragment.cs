@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V7.Widget;
+using Presentation.Utils;
 using Presentation.Utils.Utils;
 using Presentation.Models;
 using Presentation.Activities.Base;

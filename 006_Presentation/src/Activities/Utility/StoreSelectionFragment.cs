@@ -8,6 +8,7 @@ using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using Presentation.Activities.Login;
 using Presentation.Activities.Base;
 using Presentation.Models;
+using Presentation.Utils;
 using Presentation.Utils.Utils;
 using Android.Support.V7.App;
 using Android.Content;

@@ -32,7 +32,7 @@ namespace Presentation.Activities.VendorDocument
                 // The intent extras are passed unchanged as the fragment's arguments.
                 fragment.Arguments = Intent.Extras;
                 FragmentTransaction ft = FragmentManager.BeginTransaction();
-                ft.Replace(InventoryActivity.ContentId, fragment);
+                ft.Replace(ContentId, fragment);
                 ft.Commit();
             }
         }
