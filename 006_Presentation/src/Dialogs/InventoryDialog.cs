@@ -8,8 +8,7 @@ namespace Presentation.Dialogs
 {
     /// <summary>
     /// A message dialog with up to three buttons whose result can be awaited: Show returns a task
-    /// that completes, once the dialog has closed, with the button that closed it. Closing it
-    /// with Back counts as the neutral choice.
+    /// that completes with the button pressed. Back does not close it.
     /// </summary>
     public class InventoryDialog
     {
@@ -22,13 +21,14 @@ namespace Presentation.Dialogs
 
         private readonly Context context;
         private readonly AlertDialog.Builder builder;
-        private readonly TaskCompletionSource<PosDialogResult> result = new TaskCompletionSource<PosDialogResult>();
-        private PosDialogResult pressed = PosDialogResult.Neutral;
+        // Whoever awaits the result goes on after the dialog has closed.
+        private readonly TaskCompletionSource<PosDialogResult> result = new TaskCompletionSource<PosDialogResult>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         public InventoryDialog(Context context)
         {
             this.context = context;
             builder = new AlertDialog.Builder(context);
+            builder.SetCancelable(false);
         }
 
         public InventoryDialog SetMessage(int messageId)
@@ -45,19 +45,19 @@ namespace Presentation.Dialogs
 
         public InventoryDialog SetPositiveButton(int textId)
         {
-            builder.SetPositiveButton(textId, (sender, args) => pressed = PosDialogResult.Positive);
+            builder.SetPositiveButton(textId, (sender, args) => result.TrySetResult(PosDialogResult.Positive));
             return this;
         }
 
         public InventoryDialog SetNegativeButton(int textId)
         {
-            builder.SetNegativeButton(textId, (sender, args) => pressed = PosDialogResult.Negative);
+            builder.SetNegativeButton(textId, (sender, args) => result.TrySetResult(PosDialogResult.Negative));
             return this;
         }
 
         public InventoryDialog SetNeutralButton(int textId)
         {
-            builder.SetNeutralButton(textId, (sender, args) => pressed = PosDialogResult.Neutral);
+            builder.SetNeutralButton(textId, (sender, args) => result.TrySetResult(PosDialogResult.Neutral));
             return this;
         }
 
@@ -66,12 +66,7 @@ namespace Presentation.Dialogs
         /// </summary>
         public Task<PosDialogResult> Show()
         {
-            Action show = () =>
-            {
-                AlertDialog dialog = builder.Create();
-                dialog.DismissEvent += (sender, args) => result.TrySetResult(pressed);
-                dialog.Show();
-            };
+            Action show = () => builder.Show();
 
             if (context is Activity activity)
             {
