@@ -22,12 +22,12 @@ namespace Tests.Core
             return item;
         }
 
-        // A worksheet already holding line 4 of item I1 with quantity 4, and lines 1 and 2.
+        // A worksheet already holding line 4 of item I1 with quantity 4 in area A1, and lines 1 and 2.
         static Mask Worksheet(MaskEntryType entryType)
         {
             var mask = new Mask("M1") { EntryType = entryType, Journal = new Journal("M1", JournalType.Counting) };
             mask.Journal.JournalLines.Add(new JournalLine("1") { Item = new Item("I2"), Qty = 1, UnitOfMeasure = new UnitOfMeasure("PCS", 1) });
-            mask.Journal.JournalLines.Add(new JournalLine("4") { Item = Pieces(), Qty = 4, UnitOfMeasure = new UnitOfMeasure("PCS", 1) });
+            mask.Journal.JournalLines.Add(new JournalLine("4") { AreaId = "A1", Item = Pieces(), Qty = 4, UnitOfMeasure = new UnitOfMeasure("PCS", 1) });
             mask.Journal.JournalLines.Add(new JournalLine("2") { Item = new Item("I3"), Qty = 1, UnitOfMeasure = new UnitOfMeasure("PCS", 1) });
             return mask;
         }

@@ -74,10 +74,12 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Masks
             else
             {
                 JournalLine journalLine = null;
-                // Match on item, then unit and variant; a line with null unit or variant matches
-                // any scan of that item.
-                journalLine = mask.Journal.JournalLines.FirstOrDefault(jl => jl.Item.Id == item.Id 
-                    && (jl.UnitOfMeasure == null || jl.UnitOfMeasure.Code == item.GetCurrentUom(mask).Code)
+                // Match on area and item, then unit and variant; a line with null unit or variant
+                // matches any scan of that item. The unit is the one a new line would get: the
+                // scanned barcode's, else the worksheet's.
+                string unitCode = !string.IsNullOrEmpty(item.Barcode?.UnitOfMeasureCode) ? item.Barcode.UnitOfMeasureCode : item.GetCurrentUom(mask).Code;
+                journalLine = mask.Journal.JournalLines.FirstOrDefault(jl => jl.AreaId == areaId && jl.Item.Id == item.Id 
+                    && (jl.UnitOfMeasure == null || jl.UnitOfMeasure.Code == unitCode)
                     && (jl.Item.Variant == null || jl.Item.Variant.Id == item.Variant.Id));
 
                 if (journalLine == null)

@@ -35,18 +35,19 @@ namespace Presentation.Dialogs
             this.onQuantity = onQuantity;
         }
 
-        public JournalLineDialog(Item item, Mask mask, JournalLineMode mode, Func<decimal, Task> onQuantity)
+        public JournalLineDialog(Item item, Mask mask, string areaId, JournalLineMode mode, Func<decimal, Task> onQuantity)
         {
             this.item = item;
-            this.unitCode = item.GetCurrentUom(mask)?.Code;
+            this.unitCode = !string.IsNullOrEmpty(item.Barcode?.UnitOfMeasureCode) ? item.Barcode.UnitOfMeasureCode : item.GetCurrentUom(mask)?.Code;
             this.mode = mode;
             this.onQuantity = onQuantity;
 
-            // The line the entry goes to, found as the mask service finds it: same item, unit and
-            // variant. With AddLine every entry is a line of its own.
+            // The line the entry goes to, found as the mask service finds it: same area, item, unit
+            // (the scanned barcode's, else the worksheet's) and variant. With AddLine every entry is
+            // a line of its own.
             if (mask.EntryType != MaskEntryType.AddLine && mask.Journal != null)
             {
-                journalLine = mask.Journal.JournalLines.FirstOrDefault(line => line.Item.Id == item.Id
+                journalLine = mask.Journal.JournalLines.FirstOrDefault(line => line.AreaId == areaId && line.Item.Id == item.Id
                     && (line.UnitOfMeasure == null || line.UnitOfMeasure.Code == unitCode)
                     && (line.Item.Variant == null || line.Item.Variant.Id == item.Variant?.Id));
             }

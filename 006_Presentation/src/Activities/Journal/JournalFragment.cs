@@ -348,7 +348,7 @@ namespace Presentation.Activities.Journal
                 {
                     journalDialog.Dismiss();
                 }
-                journalDialog = new JournalLineDialog(selectedItem, mask, mode, async qty =>
+                journalDialog = new JournalLineDialog(selectedItem, mask, areaId, mode, async qty =>
                 {
                     await maskModel.AddItemToWorksheet(mask, selectedItem, qty, areaId);
                     ClearSearch();
