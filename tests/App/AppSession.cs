@@ -75,15 +75,22 @@ namespace Tests.App
 
         public string Do(string line) => Driver.Do(line);
 
+        /// <summary>Waits until the screen shows the text and returns the screen.</summary>
+        public string Expect(string text)
+        {
+            Assert.True(Driver.WaitFor(text, Timeout), "no \"" + text + "\" on\n" + Driver.Screen());
+            return Driver.Screen();
+        }
+
         /// <summary>
-        /// On the Settings screen: types the store, the terminal and the stand-in's URL, goes back and keeps the
-        /// local data; returns the login screen.
+        /// On the Settings screen: types the store, the terminal and the stand-in's URL (or another), goes back and
+        /// keeps the local data; returns the login screen.
         /// </summary>
-        public string EnterSettings(string store = "S0001", string terminal = "HH01")
+        public string EnterSettings(string store = "S0001", string terminal = "HH01", string url = null)
         {
             Do("type storeId " + store);
             Do("type terminalId " + terminal);
-            Do("type url " + Server.Url);
+            Do("type url " + (url ?? Server.Url));
             Do("back");
             string login = Do("button negative");
             Assert.Contains("== LoginActivity", login);
@@ -101,6 +108,23 @@ namespace Tests.App
             Assert.True(Driver.WaitFor("licenceTextView", Timeout), Driver.Screen());
             Driver.Wait(300);
             return Driver.Screen();
+        }
+
+        /// <summary>
+        /// Waits until the login screen is back and the replication it runs has closed its dialogs (a menu item or a
+        /// store change started it); returns the screen.
+        /// </summary>
+        public string AwaitReplication()
+        {
+            Expect("== LoginActivity");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            string screen;
+            while ((screen = Driver.Screen()).Contains("\ndialog: ") && clock.ElapsedMilliseconds < Timeout)
+            {
+                Driver.Wait(100);
+            }
+            Assert.DoesNotContain("\ndialog: ", screen);
+            return screen;
         }
 
         /// <summary>Logs in from the login screen and returns the main menu.</summary>
