@@ -69,6 +69,8 @@ namespace Tests.App
             AppData.InitialReplicationDone = false;
             AppData.Clear();
             AppData.ClearDebugSettings();
+            // In a new process no screen of the last run listens to the scanner (those screens were never paused).
+            ((System.Collections.IList)typeof(AppData).GetField("scannerListeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             Driver = new Driver(typeof(Presentation.Resource).Assembly, null, DeviceData);
             return Driver.Start(extras);
         }
