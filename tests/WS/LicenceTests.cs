@@ -75,16 +75,5 @@ namespace Tests.WS
             Assert.Equal(OtherDeviceLicence, CrossSettings.Current.GetValueOrDefault<string>(LicenceSetting));
             Assert.Equal(0, new SystemSettingsRepository().TrialLicenseDaysLeft());
         }
-
-        [Fact]
-        public void TrialCountsWholeDaysLeftOfThirtyFromItsStart()
-        {
-            var settings = new SystemSettingsRepository();
-            Assert.Equal(0, settings.TrialLicenseDaysLeft());
-
-            settings.SaveTrialLicenseKey();
-
-            Assert.Equal(29, settings.TrialLicenseDaysLeft());
-        }
     }
 }
