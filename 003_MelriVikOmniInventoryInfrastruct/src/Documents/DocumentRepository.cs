@@ -158,8 +158,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents
                     {
                         if (dalException.ErrorCode == InventoryErrorCode.WS_CommunicationFailure)
                         {
-                            // A communication failure here maps to DocumentGetError, not
-                            // DocumentGetFailure.
+                            // A communication failure here maps to
+                            // WS_DocumentRetrieveByRequestTypeError, not WS_DocumentRetrieveError.
                             throw new InventoryException(InventoryErrorCode.WS_DocumentRetrieveByRequestTypeError, error);
                         }
 
