@@ -31,7 +31,7 @@ namespace Android.App
         internal readonly Overlays Overlays = new Overlays();
         internal View Focus;
         internal Menu Menu;
-        internal bool Started, Resumed, Destroyed;
+        internal bool Resumed, Destroyed;
 
         /// <summary>Who started this activity for a result, and the result it gives back.</summary>
         internal Activity ResultTo;
@@ -68,11 +68,8 @@ namespace Android.App
         public View CurrentFocus => Focus != null && Focus.Root == Decor ? Focus : null;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data) { }
 
@@ -129,11 +126,6 @@ namespace Android.App
 
         internal void PerformResume()
         {
-            if (!Started)
-            {
-                Started = true;
-                OnStart();
-            }
             foreach (Action deliver in PendingResults.ToList()) deliver();
             PendingResults.Clear();
             OnResume();
@@ -150,20 +142,11 @@ namespace Android.App
             Resumed = false;
         }
 
-        internal void PerformStop()
-        {
-            PerformPause();
-            if (!Started) return;
-            Started = false;
-            OnStop();
-        }
-
         internal void PerformDestroy()
         {
-            PerformStop();
+            PerformPause();
             Destroyed = true;
             Decor.IsWindow = false;
-            OnDestroy();
         }
 
         internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
@@ -347,7 +330,6 @@ namespace Android.App
         public Dialog(Context context) { Context = context; }
 
         public event EventHandler DismissEvent;
-        public event EventHandler CancelEvent;
 
         public bool IsShowing { get; internal set; }
 
@@ -369,7 +351,6 @@ namespace Android.App
         /// <summary>Back closes a cancelable dialog.</summary>
         public void Cancel()
         {
-            if (IsShowing) CancelEvent?.Invoke(this, EventArgs.Empty);
             Dismiss();
         }
 

@@ -202,7 +202,6 @@ namespace Android.Util
 
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
         public static int Info(string tag, string msg) => Write("I", tag, msg);
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
         public static int Error(string tag, string msg) => Write("E", tag, msg);
     }
 }
@@ -221,9 +220,9 @@ namespace Android.Text
 
 namespace Android.Media
 {
-    public enum Stream { System = 1, Music = 3, Notification = 5 }
+    public enum Stream { Notification = 5 }
 
-    public enum Tone { SupError = 21, PropBeep = 24, PropAck = 25, PropNack = 26, PropBeep2 = 28 }
+    public enum Tone { SupError = 21 }
 
     /// <summary>Tones are silent: each only notes that it would sound.</summary>
     public class ToneGenerator : Java.Lang.Object
@@ -237,8 +236,6 @@ namespace Android.Media
             Device.Notice("tone " + toneType + " " + durationMs + " ms");
             return true;
         }
-
-        public void StopTone() { }
 
         public void Release() { }
     }

@@ -48,8 +48,6 @@ namespace Android.Content
 
         /// <summary>No theme is applied here, so every attribute reads as its default.</summary>
         public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray();
-
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => Device.Preferences(name);
     }
 
     public class ContextWrapper : Context { }
@@ -58,8 +56,6 @@ namespace Android.Content
     {
         internal ContentResolver() { }
     }
-
-    public enum FileCreationMode { Private = 0 }
 
     [Flags]
     public enum ActivityFlags { ReorderToFront = 131072, ClearTop = 67108864, SingleTop = 536870912 }
@@ -166,7 +162,6 @@ namespace Android.Content
         ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
     }
 
     /// <summary>
@@ -255,8 +250,6 @@ namespace Android.Content
                 clear = false;
                 return true;
             }
-
-            public void Apply() => Commit();
         }
 
         void Save()

@@ -198,7 +198,7 @@ namespace Android.Host
                 existing.PerformPause();
                 existing.PerformNewIntent(intent);
                 existing.PerformResume();
-                if (top != existing && Stack.Contains(top)) top.PerformStop();
+                if (top != existing && Stack.Contains(top)) top.PerformPause();
                 return;
             }
             top = Top;
@@ -214,7 +214,6 @@ namespace Android.Host
             Stack.Add(activity);
             activity.PerformCreate();
             if (!activity.IsFinishing) activity.PerformResume();
-            top?.PerformStop();
         }
 
         /// <summary>

@@ -58,9 +58,6 @@ namespace Android.Views
         /// <summary>Set while the view is in a window that is showing.</summary>
         public Android.OS.IBinder WindowToken => Root.IsWindow ? Device.WindowToken : null;
 
-        /// <summary>Visible itself and in every parent, up to a window.</summary>
-        public bool IsShown => Visibility == ViewStates.Visible && (Parent == null ? IsWindow : Parent.Shows(this) && Parent.IsShown);
-
         internal View Root
         {
             get
