@@ -246,7 +246,7 @@ namespace Presentation.Activities.Menu
                 // instance, so the extra arrives through its new intent handler.
                 builder.SetPositiveButton(Resource.String.DialogOKButton, delegate
                 {
-                    // Delta sends UpdateReplication. Any other UpdateType, not only a full one,
+                    // Update sends UpdateReplication. Any other UpdateType, not only a full one,
                     // sends FullReplication.
                     if (masterDataUpdate.UpdateType == DataUpdateType.Update)
                     {
@@ -280,7 +280,7 @@ namespace Presentation.Activities.Menu
                 builder.SetMessage(Resource.String.StatusUpdateDialogMessage);
                 builder.SetPositiveButton(Resource.String.DialogOKButton, delegate
                 {
-                    // Delta sends CustomerVendorUpdateReplication. Any other value sends
+                    // Update sends CustomerVendorUpdateReplication. Any other value sends
                     // CustomerVendorFullReplication.
                     if (customerVendorDataUpdate.UpdateType == DataUpdateType.Update)
                     {
