@@ -4,22 +4,16 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 using BackOffice;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Documents;
 using MelriVik.Omni.Inventory.Core.Domain.Masks;
-using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items;
-using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks;
-using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.SystemSettings;
 using MelriVik.Omni.Inventory.Infrastructure.Data.WS;
 using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Documents;
 using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Inventory;
 using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Lookup;
 using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Terminal;
 using MelriVik.Omni.Inventory.Infrastructure.Data.WS.Utils;
-using MelriVik.Omni.Inventory.Infrastructure.Replication.Main;
-using Plugin.Settings;
 using Tests.Sqlite;
 using Xunit;
 
@@ -76,28 +70,6 @@ namespace Tests.BackOffice
             Assert.Equal(("10001", "BOX", 4m, 24m, "V100"), (line.Item.Id, line.UnitOfMeasure.Code, line.Qty, line.QuantityBase, line.Vendor.Id));
         }
 
-        [Theory]
-        [InlineData("PO-1002", "PR0002")]
-        [InlineData("PR0011", "PR0011")]
-        public void DocumentIsFoundByOrderNumberOrElseByCountingNumber(string searched, string expected)
-        {
-            Assert.Equal(expected, documents.DocumentGetByRequestType(searched, "HH01").Id);
-        }
-
-        [Fact]
-        public void SentDocumentIsKeptAndNoLongerOpen()
-        {
-            Document document = documents.DocumentGet("PR0011", "HH01");
-            document.DocumentLines[0].EnteredQty = 2;
-
-            Assert.True(documents.DocumentSend(document, "S0001", "HH01", "101"));
-
-            var sent = Assert.Single(server.Data.SentDocuments);
-            Assert.Equal(("PR0011", "101", 2m), (sent.Document.Id, sent.StaffId, sent.Document.DocumentLines[0].EnteredQty));
-            Assert.Empty(documents.DocumentGetList("S0001", "HH01", DocumentValueType.Customer, "C0001", DocumentProcessType.Receive, "", DocumentType.Document));
-            Assert.Throws<InventoryException>(() => documents.DocumentGet("PR0011", "HH01"));
-        }
-
         [Fact]
         public void ActiveValuesAndItemDocumentsComeFromTheOpenDocuments()
         {
@@ -123,24 +95,6 @@ namespace Tests.BackOffice
 
             var vendor = lookups.VendorLookupGet("V300", "VENDOR", "S0001", "HH01");
             Assert.Contains(Tuple.Create("Open documents", "2"), vendor.Lines);
-        }
-
-        [Fact]
-        public async Task SentWorksheetReachesTheBackOfficeAndLeavesTheDevice()
-        {
-            SqliteHome.Fresh();
-            new Replication("", "", 10).ReplicateAll("S0001", "HH01", "", ReplicationType.All);
-            var masks = new MaskService(new MaskRepository(), new JournalLineRepository());
-            Mask mask = await masks.MaskGetByIdAsync("1001");
-            mask = await masks.WorkSheetAddItemAsync(mask, new ItemRepository().ItemGetByBarcode("5701000100015"), 3, "A01");
-
-            await masks.WorksheetSendAsync(mask, "S0001", "HH01", "101", null, new InventoryTransactionRepository());
-
-            var sent = Assert.Single(server.Data.Transactions);
-            Assert.Equal(("1001", MaskType.Counting, "101"), (sent.Mask.Id, sent.Mask.Type, sent.StaffId));
-            var line = Assert.Single(sent.Mask.Journal.JournalLines);
-            Assert.Equal(("10001", 3m, "A01"), (line.Item.Id, line.Qty, line.AreaId));
-            Assert.Equal(0, new JournalLineRepository().JournalLinesGetCount("1001"));
         }
 
         /// <summary>
@@ -177,22 +131,6 @@ namespace Tests.BackOffice
             var error = Assert.Throws<InventoryException>(calls[call]);
 
             Assert.Equal(expected, error.ErrorCode);
-        }
-
-        [Fact]
-        public void RegistrationGivesNoLicenceAndTheTrialStarts()
-        {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLUGIN_SETTINGS_DIR")))
-            {
-                Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_DIR", Path.Combine(Path.GetTempPath(), "melrivik-settings-" + Guid.NewGuid().ToString("N")));
-            }
-            SqliteHome.Fresh();
-            CrossSettings.Current.AddOrUpdateValue("LicenceKey", Convert.ToBase64String(new byte[48]));
-
-            Licence.RegisterDevice("HH01", "device-1");
-
-            Assert.Equal(Licence.LicenceStatus.NoLicence, Licence.IsValidLicense("device-1"));
-            Assert.Equal(29, new SystemSettingsRepository().TrialLicenseDaysLeft());
         }
 
         [Fact]

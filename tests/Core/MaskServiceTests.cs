@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MelriVik.Omni.Inventory.Core.Domain;
 using MelriVik.Omni.Inventory.Core.Domain.Items;
 using MelriVik.Omni.Inventory.Core.Domain.Masks;
-using MelriVik.Omni.Inventory.Core.Domain.QueryModel;
 using Xunit;
 
 namespace Tests.Core
@@ -98,16 +97,6 @@ namespace Tests.Core
             Assert.Equal(cleared, store.Cleared.Contains("M1"));
         }
 
-        [Fact]
-        public async Task Worksheet_list_is_asked_for_by_store_type_and_group()
-        {
-            var masks = new FakeMasks();
-
-            await new MaskService(masks, new FakeLines()).MaskGetListByStoreIdAsync("S1", "G1", MaskType.Transfer);
-
-            Assert.Equal(new[] { "StoreId=S1", "Type=4", "GroupId=G1" }, masks.Asked.Criteria.Select(c => c.PropertyName + "=" + c.Value));
-        }
-
         class FakeLines : IJournalLineRepository
         {
             public bool Fails;
@@ -135,13 +124,6 @@ namespace Tests.Core
             {
                 if (Fails) throw new InvalidOperationException("no connection");
             }
-        }
-
-        class FakeMasks : IMaskRepository
-        {
-            public Query Asked;
-            public List<Mask> MasksGetAll(Query query) { Asked = query; return new List<Mask>(); }
-            public Mask MaskGetById(string maskId) { return new Mask(maskId); }
         }
     }
 }

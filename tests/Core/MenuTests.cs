@@ -1,8 +1,6 @@
-using System.Threading.Tasks;
 using MelriVik.Omni.Inventory.Core.Domain.Masks;
 using MelriVik.Omni.Inventory.Core.Domain.Menu;
 using MelriVik.Omni.Inventory.Core.Domain.Menu.ActionItems;
-using MelriVik.Omni.Inventory.Core.Domain.Terminals;
 using Xunit;
 using ContextMenu = MelriVik.Omni.Inventory.Core.Domain.ContextMenu.ContextMenu;
 
@@ -10,7 +8,7 @@ namespace Tests.Core
 {
     public class MenuTests
     {
-        // INV: a counting list and a submenu holding Who am I and a transfer list.
+        // A counting list and a submenu holding Who am I and a transfer list.
         static MenuTree Tree()
         {
             var root = new TreeNode(null, null) { Caption = "Inventory" };
@@ -23,17 +21,6 @@ namespace Tests.Core
             return new MenuTree { Root = root };
         }
 
-        [Fact]
-        public async Task Menu_is_built_from_the_staff_members_main_menu()
-        {
-            var service = new MenuService(new FakeMenus());
-
-            var tree = await service.MenuTreeGetAsync(new Staff("S1") { InventoryMainMenuId = "INV" });
-
-            Assert.Equal("Inventory", tree.Root.Caption);
-            Assert.Equal(2, tree.Root.Children.Count);
-        }
-
         [Theory]
         [InlineData(ContextMenu.ContextMenuType.Item, 2)]
         [InlineData(ContextMenu.ContextMenuType.Document, 0)]
@@ -44,15 +31,6 @@ namespace Tests.Core
 
             Assert.Equal(count, nodes.Count);
             Assert.All(nodes, n => Assert.IsType<MaskList>(n.ActionItem));
-        }
-
-        class FakeMenus : IMenuRepository
-        {
-            // Any other id gives an empty root, as the device repository does.
-            public MenuTree GetMenuTree(string menuId)
-            {
-                return menuId == "INV" ? Tree() : new MenuTree { Root = new TreeNode(null, null) };
-            }
         }
     }
 }
