@@ -45,13 +45,21 @@ namespace Presentation.Activities.Lookup
             // fresh start.
             if (bundle == null)
             {
-                var fragment = ItemLookupFragment.NewInstance();
+                var fragment = NewFragment();
                 fragment.Arguments = Intent.Extras;
 
                 var transaction = FragmentManager.BeginTransaction();
                 transaction.Replace(ContentId, fragment);
                 transaction.Commit();
             }
+        }
+
+        /// <summary>
+        /// The fragment created on a fresh start; a screen built on this one supplies its own.
+        /// </summary>
+        protected virtual ItemLookupFragment NewFragment()
+        {
+            return ItemLookupFragment.NewInstance();
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
@@ -79,15 +87,15 @@ namespace Presentation.Activities.Lookup
         /// Request code for the variant picker; OnActivityResult acts only on results carrying this
         /// code.
         /// </summary>
-        private const int VariantScreenRequestCode = 0;
+        protected const int VariantScreenRequestCode = 0;
 
         List<Item> items;
         ItemLookupAdapter adapter;
-        ItemModel itemModel;
-        Item selectedItem;
+        protected ItemModel itemModel;
+        protected Item selectedItem;
 
         RecyclerView itemLookupRecyclerView;
-        SearchView searchView;
+        protected SearchView searchView;
         string locationCode;
         string cardView;
         View emptyView;
@@ -227,7 +235,7 @@ namespace Presentation.Activities.Lookup
         /// <summary>
         /// A missing variant is sent as an empty "VariantId" rather than being left out.
         /// </summary>
-        private void DisplayItem()
+        protected virtual void DisplayItem()
         {
             var intent = new Intent();
             intent.SetClass(Activity, typeof(LookupDetailActivity));
@@ -254,7 +262,7 @@ namespace Presentation.Activities.Lookup
         /// The detail screen resolves the item from "Barcode"; the raw code also serves as its
         /// caption.
         /// </summary>
-        private void HandleBarcodeScanned(string barcode)
+        protected virtual void HandleBarcodeScanned(string barcode)
         {
             searchView.SetQuery(string.Empty, false);
 
