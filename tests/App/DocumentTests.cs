@@ -192,8 +192,9 @@ namespace Tests.App
                 Assert.Contains("== SelectDocumentActivity \"Harbour Cafe\"", session.Do("row itemLookupRecyclerView 0"));
                 Open(session, 0, "[0] Espresso beans 1 kg | PCS");
                 Count(session, "5701000100015", "2");
+                Assert.Contains("Save the changes to this document?", session.Do("back"));
+                Assert.Contains("== SelectDocumentActivity", session.Do("button positive"));
                 session.Do("up");
-                session.Do("button positive");
 
                 session.Do("row menuRecyclerView " + Receive);
                 Expect(session, "Unsent documents (2)");

@@ -63,6 +63,14 @@ namespace Presentation.Activities.Document
             return base.OnOptionsItemSelected(item);
         }
 
+        /// <summary>
+        /// The back key asks about unsaved changes as the up button does, then goes back.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            GoBack(base.OnBackPressed);
+        }
+
         private void GoBack(Action goBack)
         {
             var fragment = FragmentManager.FindFragmentByTag(DocumentFragmengTag);
