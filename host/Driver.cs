@@ -20,7 +20,7 @@ namespace Host
     /// <summary>
     /// One app on the device. Commands, one a line: show | type ID TEXT | tap ID [N] | hold ID [N] | row LIST N |
     /// pick SPINNER N | submit ID TEXT | menu ITEM | button positive|negative|neutral | back | up | scan BARCODE |
-    /// camera BARCODE | wait [MS]. IDs are the names of the app's Resource.Id; N counts from 0.
+    /// broadcast ACTION | camera BARCODE | wait [MS]. IDs are the names of the app's Resource.Id; N counts from 0.
     /// </summary>
     public sealed class Driver
     {
@@ -59,6 +59,9 @@ namespace Host
             }
             return Path.Combine(dir, "Resources");
         }
+
+        /// <summary>Installs another app on the device (its package name), before Start.</summary>
+        public void Install(string package) => Device.Installed.Add(package);
 
         /// <summary>Starts the launcher activity (MainLauncher = true) with launch extras "key=value".</summary>
         public string Start(params string[] extras)
@@ -123,6 +126,9 @@ namespace Host
                         break;
                     case "scan":
                         Device.Broadcast(new Intent(ScannerAction).PutExtra(ScannerExtra, rest));
+                        break;
+                    case "broadcast":
+                        Device.Broadcast(new Intent(rest));
                         break;
                     case "camera":
                         Device.SetCameraBarcode(rest);

@@ -11,6 +11,7 @@ namespace Host
         {
             string app = null, resources = null, data = null;
             var extras = new List<string>();
+            var installed = new List<string>();
             for (int i = 0; i < args.Length; i += 2)
             {
                 switch (i + 1 < args.Length ? args[i] : "?")
@@ -19,8 +20,9 @@ namespace Host
                     case "--res": resources = args[i + 1]; break;
                     case "--data": data = args[i + 1]; break;
                     case "--extra": extras.Add(args[i + 1]); break;
+                    case "--installed": installed.Add(args[i + 1]); break;
                     default:
-                        Console.Error.WriteLine("usage: Host [--app APP.dll] [--res RESOURCES] [--data DATA] [--extra KEY=VALUE]...");
+                        Console.Error.WriteLine("usage: Host [--app APP.dll] [--res RESOURCES] [--data DATA] [--extra KEY=VALUE]... [--installed PACKAGE]...");
                         return 2;
                 }
             }
@@ -35,6 +37,7 @@ namespace Host
                 return 1;
             }
             var driver = new Driver(appAssembly, resources, data);
+            installed.ForEach(driver.Install);
             Console.WriteLine(driver.Start(extras.ToArray()));
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")

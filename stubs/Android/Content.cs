@@ -72,6 +72,9 @@ namespace Android.Content
         /// <summary>The activity class named by SetClass.</summary>
         internal Type Component;
 
+        /// <summary>The other app a launch intent of GetLaunchIntentForPackage starts.</summary>
+        internal string Package;
+
         public Intent() { }
 
         public Intent(string action) { Action = action; }
@@ -295,7 +298,7 @@ namespace Android.Content.PM
         public int VersionCode { get; set; }
     }
 
-    /// <summary>No other app is installed on this device: only the app itself is known.</summary>
+    /// <summary>Only the app itself and the other apps the host installed (Device.Installed) are known.</summary>
     public class PackageManager : Java.Lang.Object
     {
         internal PackageManager() { }
@@ -308,12 +311,14 @@ namespace Android.Content.PM
         public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             Resources r = Device.Res;
+            if (Device.Installed.Contains(packageName)) return new PackageInfo { PackageName = packageName };
             if (packageName != r.PackageName) throw new NameNotFoundException(packageName);
             return new PackageInfo { PackageName = packageName, VersionName = r.VersionName, VersionCode = r.VersionCode };
         }
 
         public virtual Intent GetLaunchIntentForPackage(string packageName) =>
-            packageName == Device.Res.PackageName && Device.Launcher != null
+            Device.Installed.Contains(packageName) ? new Intent("android.intent.action.MAIN") { Package = packageName }
+            : packageName == Device.Res.PackageName && Device.Launcher != null
                 ? new Intent("android.intent.action.MAIN").SetClass(Device.Application, Device.Launcher)
                 : null;
     }

@@ -34,6 +34,9 @@ namespace Android.Host
         /// <summary>The activities, bottom first; the last is on screen.</summary>
         internal static readonly List<Activity> Stack = new List<Activity>();
         internal static readonly List<Dialog> Dialogs = new List<Dialog>();
+
+        /// <summary>The other apps installed on the device, by package name (the host's --installed).</summary>
+        internal static readonly HashSet<string> Installed = new HashSet<string>();
         internal static Android.Support.V7.Widget.PopupMenu Popup;
 
         /// <summary>Toasts, vibrations, tones and crashes since the host last looked.</summary>
@@ -55,6 +58,7 @@ namespace Android.Host
             Ui?.Quit();
             Stack.Clear();
             Dialogs.Clear();
+            Installed.Clear();
             Popup = null;
             Notices.Clear();
             receivers.Clear();
@@ -156,10 +160,17 @@ namespace Android.Host
 
         /// <summary>
         /// StartActivity: the activity class named by the intent is started a moment later, on the UI thread.
-        /// An intent naming no class of this app finds no activity: no other app is installed.
+        /// The launch intent of another installed app runs nothing of this app: the device notes that the app came
+        /// to the front, with the intent's extras. Any other intent naming no class of this app finds no activity.
         /// </summary>
         internal static void Start(Context from, Intent intent, int requestCode, Fragment requester)
         {
+            if (intent.Component == null && intent.Package != null && Installed.Contains(intent.Package))
+            {
+                var extras = intent.Extras?.values.Select(pair => " " + pair.Key + "=" + pair.Value);
+                Post(() => Notice("started " + intent.Package + string.Concat(extras ?? Enumerable.Empty<string>())));
+                return;
+            }
             if (intent.Component == null || !typeof(Activity).IsAssignableFrom(intent.Component))
             {
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);

@@ -33,6 +33,9 @@ namespace Tests.App
 
         public Driver Driver { get; private set; }
 
+        /// <summary>The other apps installed on the device from the next <see cref="Boot"/> on, by package name.</summary>
+        public System.Collections.Generic.List<string> Installed { get; } = new System.Collections.Generic.List<string>();
+
         /// <summary>
         /// The app on the stand-in, replicated for the store and terminal, at the login screen; with a staff id
         /// and password, logged in at the main menu.
@@ -72,6 +75,7 @@ namespace Tests.App
             // In a new process no screen of the last run listens to the scanner (those screens were never paused).
             ((System.Collections.IList)typeof(AppData).GetField("scannerListeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             Driver = new Driver(typeof(Presentation.Resource).Assembly, null, DeviceData);
+            Installed.ForEach(Driver.Install);
             return Driver.Start(extras);
         }
 
