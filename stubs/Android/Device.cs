@@ -34,10 +34,10 @@ namespace Android.Host
         /// <summary>The activities, bottom first; the last is on screen.</summary>
         internal static readonly List<Activity> Stack = new List<Activity>();
         internal static readonly List<Dialog> Dialogs = new List<Dialog>();
+        internal static Android.Support.V7.Widget.PopupMenu Popup;
 
         /// <summary>The other apps installed on the device, by package name (the host's --installed).</summary>
         internal static readonly HashSet<string> Installed = new HashSet<string>();
-        internal static Android.Support.V7.Widget.PopupMenu Popup;
 
         /// <summary>Toasts, vibrations, tones and crashes since the host last looked.</summary>
         internal static readonly List<string> Notices = new List<string>();
