@@ -57,8 +57,8 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Documents
 
         /// <summary>
         /// Send happens before the local delete. If sending throws, the local copy is kept. The
-        /// local copy is deleted whatever bool the server returns, so a false response still loses
-        /// it locally.
+        /// local copy is deleted only when the server returns true, so a false response keeps it
+        /// locally.
         /// </summary>
         private bool DocumentSendAndRemoveLocally(IDocumentRepository documentRepository, Document document, String storeId, String termianlId, String staffId, IDocumentServerRepository iDocumentRepositoryWs)
         {
@@ -67,7 +67,10 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Documents
                 var response = iDocumentRepositoryWs.DocumentSend(document, storeId, termianlId, staffId);
                 // Runs only after DocumentSend returns without throwing. If this delete throws,
                 // the document has already been sent but stays stored locally.
-                documentRepository.DocumentDelete(document.Id);
+                if (response)
+                {
+                    documentRepository.DocumentDelete(document.Id);
+                }
                 return response;
             }
             catch (Exception ex)
