@@ -35,9 +35,10 @@ namespace Domain.Barcode
 
             // Segments are cut one after another, e.g. prefix "21" with lengths 3 and 2 turns
             // "2112345X" into "123" and "45"; trailing characters are ignored, and a code too
-            // short throws.
+            // short is no match.
             foreach (var segment in mask.Segments)
             {
+                if (remainingBarcode.Length < segment.Length) return null;
                 result.BarcodeSegmentsValues.Add(new BarcodeParseResult.BarcodeSegmentValue { Segment = segment, Value = remainingBarcode.Substring(0, segment.Length) });
                 remainingBarcode = remainingBarcode.Substring(segment.Length); // cut last value
             }
