@@ -63,11 +63,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Prepare();
                         foreach (CountingArea area in countingAreaList)
                         {
-                            if (!string.IsNullOrEmpty(area.AreaName) && area.AreaName.Contains("'"))
-                            {
-                                area.AreaName = area.AreaName.Replace("'", "''");
-                            }
-
                             // Each area is stored under its mask ID together with its area ID.
                             parm1.Value = area.MaskId;
                             parm2.Value = area.Id;
