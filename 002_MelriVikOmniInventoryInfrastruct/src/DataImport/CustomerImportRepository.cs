@@ -61,11 +61,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                             }
                             else
                             {
-                                if (!string.IsNullOrEmpty(cust.Name) && cust.Name.Contains("'"))
-                                {
-                                    cust.Name = cust.Name.Replace("'", "''");
-                                }
-
                                 // Only the ID and name are stored. Any other customer fields are
                                 // not kept locally.
                                 parm1.Value = cust.Id;
