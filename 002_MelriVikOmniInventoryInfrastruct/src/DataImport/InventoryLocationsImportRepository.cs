@@ -35,15 +35,17 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                 return;
             }
 
-            // The clear runs on its own connection and commits before the insert transaction
-            // starts. A failed insert therefore leaves the table empty.
-            DeleteAll();
-
+            // The clear runs in the same transaction as the inserts, so a failed insert
+            // keeps the current locations.
             using (SqliteConnection conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
                 using (SqliteTransaction trans = conn.BeginTransaction())
                 {
+                    using (SqliteCommand delCmd = new SqliteCommand("delete from INVENTORYLOCATIONSTABLE", conn, trans))
+                    {
+                        delCmd.ExecuteNonQuery();
+                    }
                     using (SqliteCommand dbcmd = conn.CreateCommand())
                     {
                         string sql = sqlInsert;
@@ -64,16 +66,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Prepare();
                         foreach (Location location in inventoryLocationsList)
                         {
-                            if (!string.IsNullOrEmpty(location.Code) && location.Code.Contains("'"))
-                            {
-                                location.Code = location.Code.Replace("'", "''");
-                            }
-
-                            if (!string.IsNullOrEmpty(location.Name) && location.Name.Contains("'"))
-                            {
-                                location.Name = location.Name.Replace("'", "''");
-                            }
-
                             // Each row is stored by store number, location code, type and name.
                             parm1.Value = location.StoreNumber;
                             parm2.Value = location.Code;
