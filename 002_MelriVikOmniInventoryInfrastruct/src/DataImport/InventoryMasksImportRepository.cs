@@ -71,12 +71,16 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
             {
                 conn.Open();
 
-                // The clear opens its own connection and commits before the transaction starts. If
-                // any mask fails to insert, the table is left empty.
-                DeleteAll();
-
+                // The clear runs in the same transaction as the inserts. If any mask fails to
+                // insert, the existing masks are kept.
                  using (SqliteTransaction trans = conn.BeginTransaction())
                  {
+                     using (SqliteCommand delCmd = new SqliteCommand("delete from MASKTABLE", conn))
+                     {
+                         delCmd.Transaction = trans;
+                         delCmd.ExecuteNonQuery();
+                     }
+
                      using (SqliteCommand dbcmd = conn.CreateCommand())
                      {
                          string sql = sqlInsert;
@@ -116,11 +120,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                          dbcmd.Prepare();
                          foreach (InventoryMaskDTO mask in maskList)
                          {
-                             if (!string.IsNullOrEmpty(mask.Description) && mask.Description.Contains("'"))
-                             {
-                                 mask.Description = mask.Description.Replace("'", "''");
-                             }
-
                              parm1.Value = mask.Id;
                              parm2.Value = mask.Description;
                              parm3.Value = mask.StoreId;
