@@ -81,11 +81,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Prepare();
                         foreach (Item item in itemList)
                         {
-                            if (!string.IsNullOrEmpty(item.Name) && item.Name.Contains("'"))
-                            {
-                                item.Name = item.Name.Replace("'", "''");
-                            }
-
                             parm1.Value = item.ItemId;
                             parm2.Value = item.ProductGroupId;
                             parm3.Value = item.Name;
