@@ -88,11 +88,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 
                         foreach (ItemVariantRegistration itemVariant in itemVariantRegistrationList)
                         {
-                            if (!string.IsNullOrEmpty(itemVariant.VariantDescription) && itemVariant.VariantDescription.Contains("'"))
-                            {
-                                itemVariant.VariantDescription = itemVariant.VariantDescription.Replace("'", "''");
-                            }
-
                             parm1.Value = itemVariant.ItemId;
                             parm2.Value = itemVariant.VariantDimension1;
                             parm3.Value = itemVariant.VariantDimension2;
