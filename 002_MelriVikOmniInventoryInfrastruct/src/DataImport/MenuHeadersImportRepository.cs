@@ -62,11 +62,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Prepare();
                         foreach (MenuHeader menuHeader in menuHeaderList)
                         {
-                            if (!string.IsNullOrEmpty(menuHeader.Description) && menuHeader.Description.Contains("'"))
-                            {
-                                menuHeader.Description = menuHeader.Description.Replace("'", "''");
-                            }
-
                             parm1.Value = menuHeader.Id;
                             parm2.Value = menuHeader.MaskId;
                             parm3.Value = menuHeader.Description;
