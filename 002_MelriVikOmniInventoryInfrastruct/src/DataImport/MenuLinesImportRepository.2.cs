@@ -41,9 +41,8 @@ VALUES(@MENUID,@LINEID,@TEXT,@CODETYPE,@CODE,@BITMAP,@STATUS,@ORIGINALCODETYPE,@
         {
             if (menuLineList == null || menuLineList.Count == 0) return;
 
-            // Committed separately from the inserts below; if an insert throws, the rollback does
-            // not restore the deleted lines.
-            this.DeleteAll();
+            // Existing lines are deleted inside the insert transaction below, so a failed insert
+            // rolls the delete back as well.
 
             using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
@@ -51,6 +50,13 @@ VALUES(@MENUID,@LINEID,@TEXT,@CODETYPE,@CODE,@BITMAP,@STATUS,@ORIGINALCODETYPE,@
 
                 using (var trans = conn.BeginTransaction())
                 {
+                    using (var del = conn.CreateCommand())
+                    {
+                        del.CommandText = "delete from MENULINETABLE";
+                        del.Transaction = trans;
+                        del.ExecuteNonQuery();
+                    }
+
                     using (var cmd = conn.CreateCommand())
                     {
                         cmd.CommandText = sqlInsert;
@@ -98,17 +104,8 @@ VALUES(@MENUID,@LINEID,@TEXT,@CODETYPE,@CODE,@BITMAP,@STATUS,@ORIGINALCODETYPE,@
 
                         foreach (var iPos in menuLineList)
                         {
-                            // Only Text has quotes doubled; other string columns are stored as
-                            // received. The doubled form is written to the table and back into the
-                            // caller's object.
-                            if (!String.IsNullOrEmpty(iPos.Text))
-                            {
-                                if (iPos.Text.Contains("'"))
-                                {
-                                    iPos.Text = iPos.Text.Replace("'", "''");
-                                }
-                            }
-
+                            // All string columns are stored as received; the parameters need no
+                            // quote escaping.
                             menuId.Value = iPos.MenuID;
                             lineId.Value = iPos.LineId;
                             text.Value = iPos.Text;
