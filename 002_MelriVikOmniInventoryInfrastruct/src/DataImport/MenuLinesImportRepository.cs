@@ -71,11 +71,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Prepare();
                         foreach (MenuLine menuLine in menuLineList)
                         {
-                            if (!string.IsNullOrEmpty(menuLine.NameOfMode) && menuLine.NameOfMode.Contains("'"))
-                            {
-                                menuLine.NameOfMode = menuLine.NameOfMode.Replace("'", "''");
-                            }
-
                             // Each line belongs to a menu through MenuId, which matches MENUID in
                             // MENUTABLE.
                             parm1.Value = menuLine.MenuId;
