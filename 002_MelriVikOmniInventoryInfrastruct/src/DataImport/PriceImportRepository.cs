@@ -133,9 +133,9 @@ VALUES(@STOREID,
         {
             using (var cmd = conn.CreateCommand())
             {
-                cmd.CommandText = "delete from Price where STOREID = @STOREID AND ITEMID = @ITEMID and VARIANTID = @VARIANTID and UOMID = @UOMID and CUSTOMERDISCOUNTGROUP = @CUSTOMERDISCOUNTGROUP and LOYALTYSCHEMECODE = @LOYALTYSCHEMECODE";
-                // Null key parts become empty strings, so a deletion matches only rows that hold
-                // empty strings there, never NULL columns.
+                cmd.CommandText = "delete from Price where IFNULL(STOREID, '') = @STOREID AND IFNULL(ITEMID, '') = @ITEMID and IFNULL(VARIANTID, '') = @VARIANTID and IFNULL(UOMID, '') = @UOMID and IFNULL(CUSTOMERDISCOUNTGROUP, '') = @CUSTOMERDISCOUNTGROUP and IFNULL(LOYALTYSCHEMECODE, '') = @LOYALTYSCHEMECODE";
+                // Null key parts become empty strings and NULL columns are compared as empty
+                // strings, so a deletion matches rows holding either empty strings or NULL there.
                 cmd.Parameters.Add(new SqliteParameter("@STOREID", Id ?? string.Empty));
                 cmd.Parameters.Add(new SqliteParameter("@ITEMID", ItemID ?? string.Empty));
                 cmd.Parameters.Add(new SqliteParameter("@VARIANTID", VariantId ?? string.Empty));
