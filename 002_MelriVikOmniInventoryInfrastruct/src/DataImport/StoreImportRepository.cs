@@ -34,15 +34,18 @@ INSERT OR REPLACE INTO STORETABLE(STOREID,NAME) VALUES(@STOREID,@NAME)
             if (storeList == null || storeList.Count == 0)
                 return;
 
-            // The delete runs outside the insert transaction, so a failed import can leave the
-            // table empty.
-            DeleteAll();
-
+            // The delete runs inside the insert transaction, so a failed import keeps the old rows.
             using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
                 using (SqliteTransaction transaction = conn.BeginTransaction())
                 {
+                    using (var deleteCommand = new SqliteCommand(@"delete from STORETABLE", conn))
+                    {
+                        deleteCommand.Transaction = transaction;
+                        deleteCommand.ExecuteNonQuery();
+                    }
+
                     using (SqliteCommand cmd = conn.CreateCommand())
                     {
                         cmd.CommandText = sqlInsert;
@@ -58,11 +61,6 @@ INSERT OR REPLACE INTO STORETABLE(STOREID,NAME) VALUES(@STOREID,@NAME)
 
                         foreach (Store store in storeList)
                         {
-                            // Doubles single quotes in the name and writes the result back onto
-                            // the Store object, so the stored name keeps the doubled quote.
-                            if (!String.IsNullOrEmpty(store.Name) && store.Name.Contains("'"))
-                                store.Name = store.Name.Replace("'", "''");
-
                             paramStoreId.Value = store.Id; 
                             paramName.Value = store.Name;
 
