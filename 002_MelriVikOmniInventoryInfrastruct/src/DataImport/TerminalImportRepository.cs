@@ -34,14 +34,20 @@ VALUES(@TERMINALID,@DESCRIPTION,@INVENTORYMAINMENUID,@SHOWNUMPAD,@LICENSEKEY)
                 return;
 
             // A null or empty list keeps the current terminals. Otherwise every row is deleted
-            // first, on a separate connection.
-            DeleteAll();
+            // first, in the same transaction as the inserts.
 
             using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
                 using (SqliteTransaction transaction = conn.BeginTransaction())
                 {
+                    using (SqliteCommand deleteCmd = conn.CreateCommand())
+                    {
+                        deleteCmd.CommandText = @"delete from TERMINALTABLE";
+                        deleteCmd.Transaction = transaction;
+                        deleteCmd.ExecuteNonQuery();
+                    }
+
                     using (SqliteCommand cmd = conn.CreateCommand())
                     {
                         cmd.CommandText = sqlInsert;
@@ -63,10 +69,6 @@ VALUES(@TERMINALID,@DESCRIPTION,@INVENTORYMAINMENUID,@SHOWNUMPAD,@LICENSEKEY)
 
                         foreach (Terminal terminal in terminalList)
                         {
-                            // Doubled quotes are stored as they are, and the Terminal passed in is
-                            // changed in place.
-                            if (!String.IsNullOrEmpty(terminal.Description) && terminal.Description.Contains("'"))
-                                terminal.Description = terminal.Description.Replace("'", "''");
                             
                             paramTerminalId.Value = terminal.Id; 
                             paramDescription.Value = terminal.Description; 
