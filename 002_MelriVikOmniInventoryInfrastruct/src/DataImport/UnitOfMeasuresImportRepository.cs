@@ -68,11 +68,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                         dbcmd.Prepare();
                         foreach (UnitOfMeasureDTO uom in uomList)
                         {
-                            if (!string.IsNullOrEmpty(uom.Description) && uom.Description.Contains("'"))
-                            {
-                                uom.Description = uom.Description.Replace("'", "''");
-                            }
-
                             parm1.Value = uom.Code;
                             parm2.Value = uom.Description;
                             parm3.Value = uom.Decimals;
