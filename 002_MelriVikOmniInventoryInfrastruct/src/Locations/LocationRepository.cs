@@ -84,11 +84,12 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Locations
                         // Column names and operators cannot be bound as parameters, so they are
                         // spliced into the text only after quoting or checking against the allowed
                         // set; the value itself stays a parameter.
-                        queryText.Append((criterionValues.Count == 0 ? " Where " : " And ") + QuoteIdentifier(Convert.ToString(criterion.PropertyName)) + " " + ComparisonOperator(Convert.ToString(criterion.Operator)) + " " + parameterName);
-                        // Every value is wrapped in "%" wildcards whatever the operator, e.g. "A1"
-                        // is bound as "%A1%". This only means "contains" with LIKE; with "=" the
-                        // stored value would need the percent signs itself.
-                        criterionValues.Add("%" + criterion.Value + "%");
+                        string comparison = ComparisonOperator(Convert.ToString(criterion.Operator));
+                        queryText.Append((criterionValues.Count == 0 ? " Where " : " And ") + QuoteIdentifier(Convert.ToString(criterion.PropertyName)) + " " + comparison + " " + parameterName);
+                        // Only LIKE and NOT LIKE values are wrapped in "%" wildcards, e.g. "A1"
+                        // is bound as "%A1%" and means "contains"; other operators compare the
+                        // value as given.
+                        criterionValues.Add(comparison.EndsWith("LIKE", StringComparison.OrdinalIgnoreCase) ? "%" + criterion.Value + "%" : Convert.ToString(criterion.Value));
                     }
                 }
 
