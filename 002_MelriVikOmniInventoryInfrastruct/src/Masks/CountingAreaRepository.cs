@@ -13,19 +13,19 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
         public class CountingAreaRepository : ICountingAreaRepository
         {
             /// <summary>
-            /// The subquery groups journal lines by areaid alone, across every mask, so an area id
-            /// used in several masks gets combined totals. S is joined through jl, so an area with
+            /// The subquery groups journal lines by maskid and areaid, so an area id used in several
+            /// masks gets its own totals per mask. S is joined through jl, so an area with
             /// no lines for this mask gets NULL totals. DISTINCT folds the one row per journal line
             /// back to one row per area.
             /// </summary>
             static readonly string getCountingAreaCommandText = @"Select distinct c.*, S.numItems , S.qtyItems
         From CountingAreaTable c left outer join JOURNALLINESTABLE jl on jl.maskid = c.maskid and jl.areaid = c.areaid  
-        LEFT JOIN ( select areaid,count(*) as numItems,sum(QTY) as qtyItems  from JOURNALLINESTABLE group by areaid ) as S 
-on jl.areaid=S.areaid where c.MaskId=@MaskId";
+        LEFT JOIN ( select maskid,areaid,count(*) as numItems,sum(QTY) as qtyItems  from JOURNALLINESTABLE group by maskid,areaid ) as S 
+on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId";
             static readonly string getCountingAreaSearchCommandText = @"Select distinct c.*, S.numItems , S.qtyItems
         From CountingAreaTable c left outer join JOURNALLINESTABLE jl on jl.maskid = c.maskid and jl.areaid = c.areaid   
-        LEFT JOIN ( select areaid,count(*) as numItems,sum(QTY) as qtyItems  from JOURNALLINESTABLE group by areaid ) as S 
-on jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @AreaId OR c.AREANAME like @AreaId )";
+        LEFT JOIN ( select maskid,areaid,count(*) as numItems,sum(QTY) as qtyItems  from JOURNALLINESTABLE group by maskid,areaid ) as S 
+on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @AreaId OR c.AREANAME like @AreaId )";
 
             #region ICountingAreaRepository
 
