@@ -17,12 +17,12 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
         private static readonly string getJournalLineCountCommandText = "Select Count(*) From JournalLinesTable where MaskId=@MaskId";
         private static readonly string insertJournalLineCommandText = "Insert into JournalLinesTable (MaskId, LineNum, ItemId, Qty, AreaId, VariantId, Voided, UnitOfMeasureCode, QtyPerUnitOfMeasure, Barcode) " +
                                                                        "values (@MaskId, @LineNum, @ItemId, @Qty, @AreaId, @VariantId, @Voided, @UnitOfMeasureCode, @QtyPerUnitOfMeasure, @Barcode)";
-        private static readonly string updateJournalLineCommandText = "Update JournalLinesTable Set Qty=@Qty,UnitOfMeasureCode= @UnitOfMeasureCode Where MaskId=@MaskId and LineNum=@LineNum ";
+        private static readonly string updateJournalLineCommandText = "Update JournalLinesTable Set Qty=@Qty,UnitOfMeasureCode= @UnitOfMeasureCode,QtyPerUnitOfMeasure=@QtyPerUnitOfMeasure Where MaskId=@MaskId and LineNum=@LineNum ";
         /// <summary>
         /// Used when the line has a variant, so only the row for that variant is updated; the plain
         /// version matches on mask and line number alone.
         /// </summary>
-        private static readonly string updateJournalLineCommandTextWithVariant = "Update JournalLinesTable Set Qty=@Qty,UnitOfMeasureCode= @UnitOfMeasureCode Where MaskId=@MaskId and LineNum=@LineNum and VariantId=@VariantId ";
+        private static readonly string updateJournalLineCommandTextWithVariant = "Update JournalLinesTable Set Qty=@Qty,UnitOfMeasureCode= @UnitOfMeasureCode,QtyPerUnitOfMeasure=@QtyPerUnitOfMeasure Where MaskId=@MaskId and LineNum=@LineNum and VariantId=@VariantId ";
         private static readonly string deleteJournalLinesCommandText = "Delete From JournalLinesTable where MaskId=@MaskId";
         private static readonly string deleteJournalLineCommandText = "Delete From JournalLinesTable Where MaskId=@MaskId and LineNum=@LineNum";
 
@@ -170,10 +170,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
                     {
                         command.Parameters.Add("@MaskId", DbType.String).Value = maskId;
                         command.Parameters.Add("@LineNum", DbType.Int32).Value = Convert.ToInt32(journalLine.Id);
-                        // Only Qty and UnitOfMeasureCode change; QtyPerUnitOfMeasure, area, voided
+                        // Only Qty, UnitOfMeasureCode and QtyPerUnitOfMeasure change; area, voided
                         // flag and barcode keep their saved values.
                         command.Parameters.Add("@Qty", DbType.Decimal).Value = journalLine.Qty;
                         command.Parameters.Add("@UnitOfMeasureCode", DbType.String).Value = journalLine.UnitOfMeasure.Code;
+                        command.Parameters.Add("@QtyPerUnitOfMeasure", DbType.Decimal).Value = journalLine.UnitOfMeasure.Qty;
                         if (journalLine.Item.Variant == null)
                         {
                             // The no-variant update text has no @VariantId placeholder, so this
