@@ -69,7 +69,7 @@ namespace MelriVik.Mobile.POS.Core.Infrastructure.Data.SQLite.DB
 
         public void AddCondition(String name, object value, DbType type, ConditionType conditionType)
         {
-            SqliteParameter parameter = new SqliteParameter("@con" + name, DataProvider.DBTypeString);
+            SqliteParameter parameter = new SqliteParameter("@con" + name, type);
             parameter.Value = value;
             parameters.Add(parameter);
 
