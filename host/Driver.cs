@@ -244,7 +244,7 @@ namespace Host
         static void Tap(View view, bool hold)
         {
             View target = view;
-            while (target != null && !(hold ? target.LongClickable : target.Clickable)) target = target.Parent;
+            while (target != null && !(hold ? target.LongClickable : target.Clickable)) target = target.Group;
             if (target == null) throw new CommandException(Name(view) + " does not react to " + (hold ? "a long press" : "a tap"));
             if (!target.Enabled) throw new CommandException(Name(target) + " is disabled");
             if (hold) target.PerformLongClick();

@@ -242,7 +242,7 @@ namespace Android.Support.V7.Widget
         {
             foreach (ViewHolder h in rows.Values)
             {
-                h.ItemView.Parent = null;
+                h.ItemView.Group = null;
                 h.Position = NoPosition;
             }
             rows.Clear();
@@ -255,7 +255,7 @@ namespace Android.Support.V7.Widget
         {
             if (rows.TryGetValue(position, out ViewHolder h)) return h;
             h = adapter.OnCreateViewHolder(this, adapter.GetItemViewType(position));
-            h.ItemView.Parent = this;
+            h.ItemView.Group = this;
             h.Position = position;
             rows[position] = h;
             adapter.OnBindViewHolder(h, position);

@@ -32,7 +32,14 @@ namespace Android.Views
         IOnLongClickListener longClickListener;
 
         /// <summary>The parent group (for a list row: its RecyclerView).</summary>
-        internal ViewGroup Parent;
+        internal ViewGroup Group;
+
+        /// <summary>The group that holds the view; for the root of a window, the window.</summary>
+        public IViewParent Parent => Group ?? (IsWindow ? WindowRoot : null);
+
+        static readonly IViewParent WindowRoot = new ViewRoot();
+
+        sealed class ViewRoot : Java.Lang.Object, IViewParent { }
 
         /// <summary>Set on the root of a window: an activity's decor view, a dialog's or an overlay.</summary>
         internal bool IsWindow;
@@ -63,7 +70,7 @@ namespace Android.Views
             get
             {
                 View v = this;
-                while (v.Parent != null) v = v.Parent;
+                while (v.Group != null) v = v.Group;
                 return v;
             }
         }
@@ -104,7 +111,7 @@ namespace Android.Views
         public bool PerformLongClick() => longClickListener != null && longClickListener.OnLongClick(this);
     }
 
-    public class ViewGroup : View
+    public class ViewGroup : View, IViewParent
     {
         internal readonly List<View> Children = new List<View>();
 
@@ -136,19 +143,19 @@ namespace Android.Views
 
         public void AddView(View child)
         {
-            child.Parent?.RemoveView(child);
-            child.Parent = this;
+            child.Group?.RemoveView(child);
+            child.Group = this;
             Children.Add(child);
         }
 
         public void RemoveView(View child)
         {
-            if (Children.Remove(child)) child.Parent = null;
+            if (Children.Remove(child)) child.Group = null;
         }
 
         public void RemoveAllViews()
         {
-            foreach (View c in Children) c.Parent = null;
+            foreach (View c in Children) c.Group = null;
             Children.Clear();
         }
 
@@ -176,6 +183,8 @@ namespace Android.Views
         public int Y { get; set; }
         public int WindowAnimations { get; set; }
     }
+
+    public interface IViewParent { }
 
     public interface IWindowManager
     {

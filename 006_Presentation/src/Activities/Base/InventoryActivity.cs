@@ -258,11 +258,14 @@ namespace Presentation.Activities.Base
 
         public void RemoveLoadingMessage()
         {
-            // A WindowToken means the view is still attached; removing an unattached view would
-            // throw.
-            if (actionBarMessage != null && actionBarMessage.WindowToken != null)
+            // A parent means the view was added to the window manager; removing a view that was
+            // never added would throw.
+            if (actionBarMessage != null)
             {
-                WindowManager.RemoveViewImmediate(actionBarMessage);
+                if (actionBarMessage.Parent != null)
+                {
+                    WindowManager.RemoveViewImmediate(actionBarMessage);
+                }
                 actionBarMessage = null;
             }
         }
