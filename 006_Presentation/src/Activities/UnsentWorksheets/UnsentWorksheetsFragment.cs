@@ -151,11 +151,15 @@ namespace Presentation.Activities.UnsentWorksheets
             switch (v.Id)
             {
                 case Resource.Id.btnSendAll:
-                    // masks is only set once LoadMasks has completed, so a tap before that passes
-                    // null.
+                    // masks is only set once LoadMasks has completed, so a tap before that does
+                    // nothing.
+                    if (masks == null)
+                    {
+                        break;
+                    }
                     await maskModel.SendWorksheets(masks, AppData.Terminal.Store.Id, AppData.Terminal.Id, AppData.Terminal.Staff.Id);
-                    // LoadMasks is not awaited, so the count check below still sees the list from
-                    // before the send.
+                    // SendWorksheets removes each mask it sends from this list, so the count check
+                    // below sees what is left unsent; the reload is not awaited.
                     LoadMasks();
                     if (masks.Count == 0)
                     {
