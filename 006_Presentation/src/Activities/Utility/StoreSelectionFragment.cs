@@ -123,6 +123,10 @@ namespace Presentation.Activities.Utility
                     builder.SetPositiveButton(Resource.String.confirmation_yes, (sender, args) =>
                     {
                         string storeIdValue = string.Empty;
+                        if (stores == null || storeSelectionSpinner.SelectedItemPosition < 0)
+                        {
+                            return;
+                        }
                         if (stores[storeSelectionSpinner.SelectedItemPosition].Id == WriteStoreIdCode)
                         {
                             // An empty manual id shows a warning and returns before anything is
