@@ -138,11 +138,11 @@ namespace Presentation.Activities.VendorDocument
         private async void VendorSearch(string query)
         {
             List<Vendor> vendors = await itemModel.VendorSearch(query);
-            // A null result is treated like an empty one. The search box is hidden too, so the
-            // empty overlay fills the screen.
+            // A null result is treated like an empty one. The search box is hidden only when the
+            // unfiltered list is empty, so a query that matches nothing can still be changed.
             if (vendors == null || vendors.Count == 0)
             {
-                searchView.Visibility = ViewStates.Gone;
+                searchView.Visibility = string.IsNullOrEmpty(query) ? ViewStates.Gone : ViewStates.Visible;
                 itemLookupRecyclerView.Visibility = ViewStates.Gone;
                 emptyView.Visibility = ViewStates.Visible;
             }
