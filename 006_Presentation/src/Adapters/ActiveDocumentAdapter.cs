@@ -61,6 +61,9 @@ namespace Presentation.Adapters
                                     {
                                         // The entry is looked up at tap time from the current
                                         // list.
+                                        if (activeDocuments == null || position < 0 || position >= activeDocuments.Count)
+                                            return;
+
                                         var document = activeDocuments[position];
 
                                         // A tap on a null entry, or with no listener, does
