@@ -62,6 +62,8 @@ namespace Presentation.Adapters
                                         // Indexes the list that is current at tap time, so a
                                         // position from an older list maps to whatever entry now
                                         // sits at that index.
+                                        if (countingAreas == null || position < 0 || position >= countingAreas.Count)
+                                            return;
                                         var countingArea = countingAreas[position];
 
                                         // A null entry or a missing listener drops the tap
