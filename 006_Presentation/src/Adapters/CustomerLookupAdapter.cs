@@ -59,6 +59,9 @@ namespace Presentation.Adapters
                                     {
                                         // The tap is resolved against the list that is current
                                         // now, which may have been replaced since binding.
+                                        if (customers == null || position < 0 || position >= customers.Count)
+                                            return;
+
                                         var customer = customers[position];
 
                                         if (this.itemClickedListener != null && customer != null)
