@@ -60,6 +60,9 @@ namespace Presentation.Adapters
                                     {
                                         // The log is resolved from the current list when the tap
                                         // happens.
+                                        if (position < 0)
+                                            return;
+
                                         var log = logs[position];
 
                                         // A null log or missing listener ignores the tap.
