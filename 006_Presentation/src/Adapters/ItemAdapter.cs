@@ -73,6 +73,9 @@ namespace Presentation.Adapters
                                     {
                                         // The item is resolved from the current list when the tap
                                         // happens.
+                                        if (position < 0 || position >= items.Count)
+                                            return;
+
                                         var item = items[position];
 
                                         if (this.itemClickedListener != null && item != null)
