@@ -61,6 +61,7 @@ namespace Presentation.Adapters
             // holder is created.
             Action<int> clicked = (position) =>
             {
+                if (items == null || position < 0 || position >= items.Count) return;
                 Item item = items[position];
 
                 if (itemClickedListener != null && item != null)
