@@ -92,6 +92,7 @@ namespace Presentation.Adapters
             {
                 // The click goes through GetItem, so the line passed to the callback is the same
                 // one that was bound at that position in either display mode.
+                if (position < 0 || position >= ItemCount) return;
                 JournalLine item = GetItem(position);
 
                 if (overflowClickedAction != null && item != null)
