@@ -61,6 +61,9 @@ namespace Presentation.Adapters
                                     {
                                         // Looks the position up in the current list when the tap
                                         // happens, not when the row was created.
+                                        if (position < 0)
+                                            return;
+
                                         var location = locations[position];
 
                                         if (this.itemClickedListener != null && location != null)
