@@ -73,6 +73,8 @@ namespace Presentation.Adapters
             // created, so rows keep working after SetMasks swaps the list.
             Action<int> clicked = (position) =>
             {
+                if (position < 0) return;
+
                 Mask item = mask[position];
 
                 if (itemClickedListener != null && item != null)
@@ -83,9 +85,11 @@ namespace Presentation.Adapters
 
             Action<View, int> overflowClicked = (overflowView, position) =>
             {
+                if (position < 0) return;
+
                 Mask item = mask[position];
 
-                if (itemClickedListener != null && item != null)
+                if (overflowClickedListener != null && item != null)
                 {
                     overflowClickedListener(overflowView, item);
                 }
