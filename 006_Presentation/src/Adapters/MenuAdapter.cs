@@ -158,8 +158,10 @@ namespace Presentation.Adapters
                         await maskModel.UpdateWorksheetCount();
                     }
 
+                    if (extendedView.AdapterPosition != position) return;
+
                     // The count is appended as " (n)", for example "Unsent (3)".
-                    extendedView.ItemName.Text += string.Format(" ({0})", AppData.WorksheetCount);
+                    extendedView.ItemName.Text = item.Caption + string.Format(" ({0})", AppData.WorksheetCount);
                 }
                 else if (item.ActionItem is UnsentDocuments)
                 {
@@ -172,7 +174,9 @@ namespace Presentation.Adapters
                         await documentModel.UpdateDocumentCount();
                     }
 
-                    extendedView.ItemName.Text += string.Format(" ({0})", AppData.DocumentCount);
+                    if (extendedView.AdapterPosition != position) return;
+
+                    extendedView.ItemName.Text = item.Caption + string.Format(" ({0})", AppData.DocumentCount);
                 }
                 else
                 {
