@@ -60,6 +60,7 @@ namespace Presentation.Adapters
             // correctly.
             Action<int> clicked = (position) =>
             {
+                if (vendors == null || position < 0 || position >= vendors.Count) return;
                 Vendor item = vendors[position];
 
                 if (itemClickedListener != null && item != null)
