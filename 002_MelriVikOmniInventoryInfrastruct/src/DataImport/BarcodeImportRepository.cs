@@ -83,17 +83,6 @@ VALUES(@ITEMBARCODE,@ITEMID,@VARIANTCODE,@UNITOFMEASURECODE,@DESCRIPTION)
                                 continue;
                             }
 
-                            // The text goes in as a bound parameter, so doubled quotes are stored
-                            // literally, for example O'Neil is saved as O''Neil. The replacement
-                            // also changes the caller's object.
-                            if (!String.IsNullOrEmpty(Barcode.It) && Barcode.It.Contains("'"))
-                            {
-                                Barcode.It = Barcode.It.Replace("'", "''");
-                            }
-                            if (!String.IsNullOrEmpty(Barcode.Des) && Barcode.Des.Contains("'"))
-                            {
-                                Barcode.Des = Barcode.Des.Replace("'", "''");
-                            }
                             ITEMBARCODE.Value = Barcode.Id;
                             ITEMID.Value = Barcode.It;
                             VARIANTCODE.Value = Barcode.Var;
