@@ -67,21 +67,6 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 
                         foreach (ExtendedVariant evv in extendedVariantValueList)
                         {
-                            if (!string.IsNullOrEmpty(evv.Code) && evv.Code.Contains("'"))
-                            {
-                                evv.Code = evv.Code.Replace("'", "''");
-                            }
-
-                            if (!string.IsNullOrEmpty(evv.Value) && evv.Value.Contains("'"))
-                            {
-                                evv.Value = evv.Value.Replace("'", "''");
-                            }
-                            
-                            if (!string.IsNullOrEmpty(evv.Dimension) && evv.Dimension.Contains("'"))
-                            {
-                                evv.Dimension = evv.Dimension.Replace("'", "''");
-                            }
-
                             parm1.Value = evv.FrameworkCode;
                             parm2.Value = evv.ItemId;
                             parm3.Value = evv.Dimension;
