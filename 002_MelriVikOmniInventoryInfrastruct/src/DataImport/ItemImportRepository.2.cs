@@ -95,18 +95,6 @@ VALUES(@ITEMID,@DESCRIPTION,@PRODUCTGROUPCODE,@BASEUNITOFMEASURE,@PURCHASEUNITOF
                             else
                             {
                                
-                                // The doubled quote is stored literally because the value goes in
-                                // as a parameter, so "O'Neil" is saved as "O''Neil". Readers of
-                                // DESCRIPTION see the doubled form, and the item object passed in
-                                // is changed too.
-                                if (!String.IsNullOrEmpty(iPos.Des))
-                                {
-                                    if (iPos.Des.Contains("'"))
-                                    {
-                                        iPos.Des = iPos.Des.Replace("'", "''");
-                                    }
-                                }
-                                
                                 id.Value = iPos.Id;
                                 des.Value = iPos.Des;
                                 pgc.Value = iPos.PGC;
