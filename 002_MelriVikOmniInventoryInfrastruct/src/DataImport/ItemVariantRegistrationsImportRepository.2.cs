@@ -82,16 +82,6 @@ VALUES(@ITEMID,@CODE,@VARIANT,@VARIANTDIMENSION1,@VARIANTDIMENSION2,@VARIANTDIME
 
                         foreach (var iPos in itemVariantRegistrationList)
                         {
-                            // Quotes in Co are doubled before binding, so the stored CODE holds
-                            // "''" where the source had "'", and the caller's object is altered.
-                            if (!String.IsNullOrEmpty(iPos.Co))
-                            {
-                                if (iPos.Co.Contains("'"))
-                                {
-                                    iPos.Co = iPos.Co.Replace("'", "''");
-                                }
-                            }
-
                             iid.Value = iPos.ItId;
                             co.Value = iPos.Co;
                             vr.Value = iPos.VId;
