@@ -60,11 +60,6 @@ INSERT OR REPLACE INTO VENDORTABLE(VENDORID,NAME) VALUES(@VENDORID,@NAME)
                             }
                             else
                             {
-                                // Doubled quotes are stored as they are, and the VendorDTO is
-                                // changed in place.
-                                if (!String.IsNullOrEmpty(vendor.Name) && vendor.Name.Contains("'"))
-                                    vendor.Name = vendor.Name.Replace("'", "''");
-
                                 paramVendorId.Value = vendor.Id;
                                 paramName.Value = vendor.Name;
 
