@@ -30,7 +30,7 @@ VALUES(@STAFFID,@STOREID,@PASSWORD,@FIRSTNAME,@LASTNAME,@INVENTORYACTIVE,@INVENT
         }
 
         /// <summary>
-        /// A null or empty list returns before DeleteAll, so an empty import leaves the existing
+        /// A null or empty list returns before the delete, so an empty import leaves the existing
         /// staff rows in place rather than clearing them.
         /// </summary>
         public void Save(List<Staff> staffList)
@@ -38,15 +38,17 @@ VALUES(@STAFFID,@STOREID,@PASSWORD,@FIRSTNAME,@LASTNAME,@INVENTORYACTIVE,@INVENT
             if (staffList == null || staffList.Count == 0)
                 return;
 
-            // The delete runs on its own connection outside the insert transaction, so a failure
-            // during the inserts leaves the table empty.
-            DeleteAll();
-
+            // The delete runs inside the insert transaction, so a failed import keeps the old rows.
             using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
                 using (SqliteTransaction transaction = conn.BeginTransaction())
                 {
+                    using (var deleteCommand = new SqliteCommand(@"delete from STAFFTABLE", conn, transaction))
+                    {
+                        deleteCommand.ExecuteNonQuery();
+                    }
+
                     using (SqliteCommand cmd = conn.CreateCommand())
                     {
                         cmd.CommandText = sqlInsert;
@@ -74,14 +76,6 @@ VALUES(@STAFFID,@STOREID,@PASSWORD,@FIRSTNAME,@LASTNAME,@INVENTORYACTIVE,@INVENT
 
                         foreach (Staff staff in staffList)
                         {
-                            // Quotes are doubled even though the values go in as parameters, so a
-                            // name such as O'Neil is stored as O''Neil. The Staff object passed in
-                            // is also changed in place.
-                            if (!String.IsNullOrEmpty(staff.FirstName) && staff.FirstName.Contains("'"))
-                                staff.FirstName = staff.FirstName.Replace("'", "''");
-                            if (!String.IsNullOrEmpty(staff.LastName) && staff.LastName.Contains("'"))
-                                staff.LastName = staff.LastName.Replace("'", "''");
-
                             paramStaffId.Value = staff.Id;
 
                             // A staff member with no store is stored with an empty store id rather
