@@ -42,16 +42,19 @@ VALUES(@MENUID,@TITLE,@BITMAP)
         {
             if (menuHeaderList == null || menuHeaderList.Count == 0) return;
 
-            // This clear runs on its own connection and is committed before the insert transaction
-            // starts, so a failure during the inserts leaves the table empty.
-            this.DeleteAll();
-
+            // This clear runs inside the insert transaction, so a failure during the inserts keeps
+            // the current headers.
             using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
 
                 using (var trans = conn.BeginTransaction())
                 {
+                    using (var del = new SqliteCommand("delete from MENUHEADERTABLE", conn, trans))
+                    {
+                        del.ExecuteNonQuery();
+                    }
+
                     using (var cmd = conn.CreateCommand())
                     {
                         cmd.CommandText = sqlInsert;                        
@@ -69,24 +72,6 @@ VALUES(@MENUID,@TITLE,@BITMAP)
 
                         foreach (var iPos in menuHeaderList)
                         {         
-                            // Both Id and Title have quotes doubled before storage, which changes
-                            // MENUID itself; lookups by an id containing a quote must use the
-                            // doubled form.
-                            if (!String.IsNullOrEmpty(iPos.Id))
-                            {
-                                if (iPos.Id.Contains("'"))
-                                {
-                                    iPos.Id = iPos.Id.Replace("'", "''");
-                                }
-                            }
-                            if (!String.IsNullOrEmpty(iPos.Title))
-                            {
-                                if (iPos.Title.Contains("'"))
-                                {
-                                    iPos.Title = iPos.Title.Replace("'", "''");
-                                }
-                            }
-
                             id.Value = iPos.Id;
                             title.Value = iPos.Title;
                             bitmap.Value = iPos.Bitmap;
