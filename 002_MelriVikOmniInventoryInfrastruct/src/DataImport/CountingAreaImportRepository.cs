@@ -34,15 +34,17 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                 return;
             }
 
-            // The delete commits on its own connection before the inserts. If an insert fails, no
-            // areas remain.
-            DeleteAll();
-
+            // The delete runs in the insert transaction. If an insert fails, the current areas
+            // remain.
             using (SqliteConnection conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
             {
                 conn.Open();
                 using (SqliteTransaction trans = conn.BeginTransaction())
                 {
+                    using (SqliteCommand delCmd = new SqliteCommand("delete from COUNTINGAREATABLE", conn, trans))
+                    {
+                        delCmd.ExecuteNonQuery();
+                    }
                     using (SqliteCommand dbcmd = conn.CreateCommand())
                     {
                         string sql = sqlInsert;
