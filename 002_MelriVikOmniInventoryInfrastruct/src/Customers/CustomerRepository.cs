@@ -83,11 +83,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Customers
                             var parameterName = "@p" + parameters.Count;
                             // Column name and operator are spliced into the SQL text, so both go
                             // through the helpers below; only the value travels as a parameter.
-                            sb.Append((parameters.Count == 0 ? " Where " : " And ") + QuoteIdentifier(criterion.PropertyName) + " " + ComparisonOperator(System.Convert.ToString(criterion.Operator)) + " " + parameterName);
-                            // Every value is wrapped in % wildcards whatever the operator, so "="
-                            // compares against "%abc%" literally, while LIKE matches any
-                            // substring.
-                            parameters.Add(new SqliteParameter(parameterName, "%" + criterion.Value + "%"));
+                            var comparison = ComparisonOperator(System.Convert.ToString(criterion.Operator));
+                            sb.Append((parameters.Count == 0 ? " Where " : " And ") + QuoteIdentifier(criterion.PropertyName) + " " + comparison + " " + parameterName);
+                            // Only LIKE and NOT LIKE values are wrapped in % wildcards and match any
+                            // substring; other operators compare the value as given.
+                            parameters.Add(new SqliteParameter(parameterName, comparison.EndsWith("LIKE", System.StringComparison.OrdinalIgnoreCase) ? "%" + criterion.Value + "%" : criterion.Value));
                         }
                     }
                     using (var command = new SqliteCommand(sb.ToString(), conn))
