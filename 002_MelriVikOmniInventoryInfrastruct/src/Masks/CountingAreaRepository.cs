@@ -25,7 +25,7 @@ on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId";
             static readonly string getCountingAreaSearchCommandText = @"Select distinct c.*, S.numItems , S.qtyItems
         From CountingAreaTable c left outer join JOURNALLINESTABLE jl on jl.maskid = c.maskid and jl.areaid = c.areaid   
         LEFT JOIN ( select maskid,areaid,count(*) as numItems,sum(QTY) as qtyItems  from JOURNALLINESTABLE group by maskid,areaid ) as S 
-on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @AreaId OR c.AREANAME like @AreaId )";
+on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAID = @SearchFor OR c.AREANAME like @AreaId )";
 
             #region ICountingAreaRepository
 
@@ -70,9 +70,7 @@ on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAI
             
 
             /// <summary>
-            /// Because the search text is wrapped in %, the equality test on AREAID only matches an
-            /// id that itself has those percent signs. In practice, the match comes from the LIKE
-            /// on AREANAME.
+            /// The search text matches an area by its whole id, or by any part of its name.
             /// </summary>
             public List<CountingArea> CountingAreasSearch(string maskId, string searchFor)
             {
@@ -91,6 +89,7 @@ on jl.maskid=S.maskid and jl.areaid=S.areaid where c.MaskId=@MaskId and (c.AREAI
                             // Any % or _ in searchFor acts as a wildcard. An empty search gives
                             // "%%", which matches every named area.
                             cmd.Parameters.Add("@AreaId", System.Data.DbType.String).Value = "%" + searchFor + "%";
+                            cmd.Parameters.Add("@SearchFor", System.Data.DbType.String).Value = searchFor;
 
                             SqliteDataReader reader = cmd.ExecuteReader();
                             while (reader.Read())
