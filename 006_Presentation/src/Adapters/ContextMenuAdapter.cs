@@ -58,6 +58,7 @@ namespace Presentation.Adapters
                                     {
                                         // The node is looked up in the current list when the tap
                                         // happens.
+                                        if (position < 0 || position >= treeNodes.Count) return;
                                         var treeNode = treeNodes[position];
 
                                         if (this.itemClickedListener != null && treeNode != null)
