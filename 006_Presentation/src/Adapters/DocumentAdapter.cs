@@ -69,6 +69,7 @@ namespace Presentation.Adapters
                                     {
                                         // The tap is looked up in whatever list is current at that
                                         // time.
+                                        if (position < 0 || position >= documents.Count) return;
                                         var document = documents[position];
 
                                         if (this.itemClickedListener != null && document != null)
