@@ -95,6 +95,7 @@ namespace Presentation.Adapters
                                                                                                                                             {
                                                                                                                                                 // Unlike the other adapters there is no null check,
                                                                                                                                                 // so a null line is passed to the listener as it is.
+                                                                                                                                                if (position < 0 || position >= documentLines.Count) return;
                                                                                                                                                 var documentLine = documentLines[position];
 
                                                                                                                                                 if (this.overflowClickedListener != null)
