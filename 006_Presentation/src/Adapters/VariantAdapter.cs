@@ -60,6 +60,7 @@ namespace Presentation.Adapters
                                     {
                                         // The variant is looked up at tap time in the current
                                         // list.
+                                        if (position < 0 || position >= variants.Count) return;
                                         var variant = variants[position];
 
                                         if (this.itemClickedListener != null && variant != null)
