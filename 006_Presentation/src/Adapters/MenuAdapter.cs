@@ -191,6 +191,7 @@ namespace Presentation.Adapters
         {
             Action<int> clicked = (position) =>
             {
+                if (position < 0 || position >= nodes.Count) return;
                 TreeNode item = nodes[position];
 
                 if (itemClickedListener != null && item != null)
