@@ -109,10 +109,10 @@ namespace Presentation.Activities.UnsentWorksheets
 
                     InventoryDialog.PosDialogResult action = await dialog.Show();
 
-                    if (action == InventoryDialog.PosDialogResult.Positive)
+                    if (action == InventoryDialog.PosDialogResult.Positive && documents != null)
                     {
-                        // Sends the list from the last load. Documents added since then are left
-                        // out.
+                        // Sends the list from the last load, if one has completed. Documents added
+                        // since then are left out.
                         await documentModel.SendDocuments(documents);
                     }
                     // Reloads whether or not the user confirmed, and closes the screen if the send
