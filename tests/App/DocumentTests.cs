@@ -179,6 +179,8 @@ namespace Tests.App
             {
                 // A purchase return chosen by its vendor, counted and saved on the way out.
                 Choose(session, Pick, PurchaseReturns, 4);
+                // A search that finds no vendor leaves the search box to change it.
+                Assert.Contains("searchView SearchView", session.Do("submit searchView nothing"));
                 session.Do("submit searchView dairy");
                 Assert.Contains("== SelectDocumentActivity \"Fresh Dairy Co\"", session.Do("row lookupRecyclerView 0"));
                 Open(session, 0, "[0] Butter 250 g");

@@ -47,6 +47,8 @@ namespace Tests.App
                 Assert.Contains("[1] Weekly dairy count | 0 lines", session.Do("row menuRecyclerView " + StockCounts));
 
                 Assert.Contains("rvItem RecyclerView 4 rows", session.Do("row rvItem 0"));
+                // An area is found by its id as well as by its name.
+                Assert.Contains("[0] Area: Rack C, clothing", session.Do("submit svSearch A03"));
                 string found = session.Do("submit svSearch dairy");
                 Assert.Contains("rvItem RecyclerView 1 rows", found);
                 Assert.Contains("[0] Area: Shelf B, dairy", found);

@@ -102,6 +102,8 @@ namespace Tests.BackOffice
                 });
                 data.Customers.Add(new PartnerRow { Id = "C0007", Name = "Dockside Bakery" });
                 data.Vendors.Add(new PartnerRow { Id = "V600", Name = "Clip Works" });
+                data.Customers.Add(new PartnerRow { Id = "C0008", Name = "O'Hara Deli" });
+                data.Vendors.Add(new PartnerRow { Id = "V700", Name = "Ann's Tools" });
             });
 
             Replicate(ReplicationType.OneList);
@@ -113,6 +115,9 @@ namespace Tests.BackOffice
             Assert.Equal(1.25m, new PriceRepository().GetItemPrice("S0001", "30006", "", "PCS"));
             Assert.Contains(new CustomerRepository().CustomersGetAll(), c => c.Id == "C0007");
             Assert.Contains(items.VendorsGetAll(), v => v.Id == "V600");
+            // A name with an apostrophe is kept as the back office sent it.
+            Assert.Contains(new CustomerRepository().CustomersGetAll(), c => c.Name == "O'Hara Deli");
+            Assert.Contains(items.VendorsGetAll(), v => v.Name == "Ann's Tools");
         }
 
         [Fact]

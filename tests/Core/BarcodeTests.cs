@@ -37,6 +37,7 @@ namespace Tests.Core
         [Theory]
         [InlineData("2112345012508", "2112345", 1250, 2)]
         [InlineData("5701234567892", "5701234567892", 0, 0)]
+        [InlineData("2112345", "2112345", 0, 0)]
         public void Parser_cuts_a_matching_code_into_its_segments(string code, string itemBarcode, int price, int priceDecimals)
         {
             var other = new BarcodeMask("22", "22IIIIIQQQQQX", new[] { new BarcodeMask.Segment("I", 5), new BarcodeMask.Segment("Q", 5) });

@@ -21,18 +21,19 @@ namespace Tests.Core
         }
 
         [Theory]
-        [InlineData(false, true)]
-        [InlineData(true, false)]
-        public async Task Sent_document_is_removed_locally_and_a_failed_send_keeps_it(bool sendFails, bool removed)
+        [InlineData(false, true, true)]
+        [InlineData(false, false, false)]
+        [InlineData(true, false, false)]
+        public async Task Sent_document_is_removed_locally_and_a_refused_or_failed_send_keeps_it(bool sendFails, bool accepted, bool removed)
         {
             var local = new FakeLocal();
-            var server = new FakeServer { Fails = sendFails };
+            var server = new FakeServer { Fails = sendFails, Accepts = accepted };
             var send = new DocumentService().DocumentSendAndRemoveLocallyAsync(local, new Document("D1"), "S1", "T1", "ST1", server);
 
             if (sendFails)
                 await Assert.ThrowsAsync<InvalidOperationException>(() => send);
             else
-                Assert.True(await send);
+                Assert.Equal(accepted, await send);
             Assert.Equal(removed, local.Deleted.Contains("D1"));
         }
 
@@ -60,6 +61,7 @@ namespace Tests.Core
         class FakeServer : IDocumentServerRepository
         {
             public bool Fails;
+            public bool Accepts = true;
             public Document DocumentGet(string prCountingHeaderNo, string terminalId) { return new Document(prCountingHeaderNo); }
             public Document DocumentGetByRequestType(string documentId, string terminalId) { return new Document(documentId); }
             public List<Document> DocumentGetList(string storeId, string terminalId, DocumentValueType valueType, string value, DocumentProcessType processType, string locationNo, DocumentType documentType)
@@ -69,7 +71,7 @@ namespace Tests.Core
             public bool DocumentSend(Document document, string storeId, string terminalId, string staffId)
             {
                 if (Fails) throw new InvalidOperationException("no connection");
-                return true;
+                return Accepts;
             }
             public List<ActiveDocumentValue> ActiveDocumentValuesGetList(DocumentValueType valueType, string value, DocumentProcessType processType, string locationNo, DocumentType documentType, string storeId, string terminalId) { return new List<ActiveDocumentValue>(); }
             public List<Document> ItemDocumentGetList(DocumentValueType valueType, string value, DocumentProcessType processType, string locationNo, ItemDocument itemDocument, string storeId, string terminalId) { return new List<Document>(); }

@@ -36,7 +36,8 @@ namespace Tests.Sqlite
             import.AddCountingAreas(new List<CountingArea>
             {
                 new CountingArea("A1") { MaskId = "M1", AreaName = "Front shelf" },
-                new CountingArea("A2") { MaskId = "M1", AreaName = "Back room" }
+                new CountingArea("A2") { MaskId = "M1", AreaName = "Back room" },
+                new CountingArea("A1") { MaskId = "M2", AreaName = "Front shelf" }
             });
         }
 
@@ -83,8 +84,16 @@ namespace Tests.Sqlite
             Assert.Equal(("I1", 5m, "PCS", "A1", "5701234567892"),
                 (lines[1].Item.Id, lines[1].Qty, lines[1].UnitOfMeasure.Code, lines[1].AreaId, lines[1].Item.Barcode.Id));
             Assert.Equal(("I2", 1.25m, "KG", "A2"), (lines[2].Item.Id, lines[2].Qty, lines[2].UnitOfMeasure.Code, lines[2].AreaId));
+            // An area counts the lines of its own worksheet, not those of another one's area of the same id.
+            await masks.WorkSheetAddItemAsync(await masks.MaskGetByIdAsync("M2"), shirt, 1m, "A1");
             var areas = await new CountingAreaService(new CountingAreaRepository()).CountingAreaGetListByMaskIdAsync("M1");
             Assert.Equal("2", areas.Single(a => a.Id == "A1").ItemCount);
+
+            // A line whose unit is changed keeps the new unit's quantity.
+            lines[0].UnitOfMeasure = new UnitOfMeasure("PCS", 1m);
+            await masks.WorksheetEditItemAsync(lines[0], "M1");
+            var changed = (await masks.MaskGetByIdAsync("M1")).Journal.JournalLines.Single(l => l.Id == lines[0].Id);
+            Assert.Equal(("PCS", 1m), (changed.UnitOfMeasure.Code, changed.UnitOfMeasure.Qty));
 
             await masks.WorksheetDeleteItemAsync(lines[2], "M1");
             Assert.Equal(2, (await masks.MaskGetByIdAsync("M1")).Journal.JournalLines.Count);
