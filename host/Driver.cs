@@ -38,7 +38,7 @@ namespace Host
 
         /// <summary>
         /// Boots the device for the app. The resources folder defaults to Resources beside the app assembly, else
-        /// 006_Presentation/Resources in a folder above it; the data folder (preferences, device id, log) defaults
+        /// Presentation/Resources in a folder above it; the data folder (preferences, device id, log) defaults
         /// to ~/.android-host/PACKAGE.
         /// </summary>
         public Driver(Assembly app, string resourcesFolder = null, string dataFolder = null)
@@ -54,7 +54,7 @@ namespace Host
             string dir = Path.GetDirectoryName(app.Location);
             for (var d = new DirectoryInfo(dir); d != null; d = d.Parent)
             {
-                string found = new[] { Path.Combine(d.FullName, "Resources"), Path.Combine(d.FullName, "006_Presentation", "Resources") }.FirstOrDefault(Directory.Exists);
+                string found = new[] { Path.Combine(d.FullName, "Resources"), Path.Combine(d.FullName, "Presentation", "Resources") }.FirstOrDefault(Directory.Exists);
                 if (found != null) return found;
             }
             return Path.Combine(dir, "Resources");

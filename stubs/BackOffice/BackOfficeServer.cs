@@ -1,4 +1,4 @@
-// Stand-in for the back-office service that the app's service client (005 GarriZo) talks to. It is
+// Stand-in for the back-office service that the app's service client (GarriZo) talks to. It is
 // not the back office: it is a small HTTP service on 127.0.0.1 that speaks the protocol of
 // GarriZo.Base.PostData (a POST to <url>/<operation> with a JSON body; the reply is the JSON of the
 // result, or an error status with {"FaultCode", "FaultMessage"}, which the client throws as

@@ -1,7 +1,7 @@
 // Stand-in for the back-office service's data contracts (the LSOmni.Contracts.Data.* classes that
 // the service client posts and receives as JSON). The real contract library is outside code that no
 // registry serves, so this project holds only the types, members and enum values that the code in
-// 001-006 uses, written from those callers. The code also names the same contracts under the prefix
+// the project uses, written from those callers. The code also names the same contracts under the prefix
 // DordaVia.Contracts.Data; those lines point here.
 namespace LSOmni.Contracts.Data
 {

@@ -22,7 +22,7 @@ using Xunit;
 namespace Tests.BackOffice
 {
     /// <summary>
-    /// Replication (004) into a fresh database from the back-office stand-in, started on a free
+    /// Replication into a fresh database from the back-office stand-in, started on a free
     /// loopback port with its data file; the service client reaches it through the URL setting.
     /// </summary>
     [Collection(SqliteCollection.Name)]

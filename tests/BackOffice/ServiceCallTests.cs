@@ -20,7 +20,7 @@ using Xunit;
 namespace Tests.BackOffice
 {
     /// <summary>
-    /// The web-service repositories (003) against the back-office stand-in on a free loopback
+    /// The web-service repositories against the back-office stand-in on a free loopback
     /// port. The service settings are process-wide, so these share the database tests' collection.
     /// </summary>
     [Collection(SqliteCollection.Name)]
