@@ -41,9 +41,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
                 {
                     using (SqliteCommand dbcmd = conn.CreateCommand())
                     {
-                        string sql = sqlInsert;
-
-                        dbcmd.CommandText = sql;
+                        dbcmd.CommandText = sqlInsert;
                         dbcmd.Transaction = trans;
 
                         SqliteParameter parm1 = new SqliteParameter("@CUSTOMERID", System.Data.DbType.String);

@@ -83,9 +83,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport
 
                      using (SqliteCommand dbcmd = conn.CreateCommand())
                      {
-                         string sql = sqlInsert;
-
-                         dbcmd.CommandText = sql;
+                         dbcmd.CommandText = sqlInsert;
                          dbcmd.Transaction = trans;
 
                          // There is no @LOCATION parameter, so mask.Location is not stored.
