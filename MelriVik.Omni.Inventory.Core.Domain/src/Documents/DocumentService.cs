@@ -60,11 +60,11 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Documents
         /// local copy is deleted only when the server returns true, so a false response keeps it
         /// locally.
         /// </summary>
-        private bool DocumentSendAndRemoveLocally(IDocumentRepository documentRepository, Document document, String storeId, String termianlId, String staffId, IDocumentServerRepository iDocumentRepositoryWs)
+        private bool DocumentSendAndRemoveLocally(IDocumentRepository documentRepository, Document document, String storeId, String terminalId, String staffId, IDocumentServerRepository iDocumentRepositoryWs)
         {
             try
             {
-                var response = iDocumentRepositoryWs.DocumentSend(document, storeId, termianlId, staffId);
+                var response = iDocumentRepositoryWs.DocumentSend(document, storeId, terminalId, staffId);
                 // Runs only after DocumentSend returns without throwing. If this delete throws,
                 // the document has already been sent but stays stored locally.
                 if (response)
@@ -159,9 +159,9 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Documents
             await Task.Run(() => DocumentSave(documentRepository, document));
         }
 
-        public async Task<bool> DocumentSendAndRemoveLocallyAsync(IDocumentRepository documentRepository, Document document, String storeId, String termianlId, String staffId, IDocumentServerRepository iDocumentRepositoryWs)
+        public async Task<bool> DocumentSendAndRemoveLocallyAsync(IDocumentRepository documentRepository, Document document, String storeId, String terminalId, String staffId, IDocumentServerRepository iDocumentRepositoryWs)
         {
-            return await Task.Run(() => DocumentSendAndRemoveLocally(documentRepository, document, storeId, termianlId, staffId, iDocumentRepositoryWs));
+            return await Task.Run(() => DocumentSendAndRemoveLocally(documentRepository, document, storeId, terminalId, staffId, iDocumentRepositoryWs));
         }
 
         public async Task<int> DocumentGetNumberOfAsync(IDocumentRepository documentRepository)
