@@ -268,11 +268,11 @@ namespace Presentation.Models
 
         /// <summary>
         /// Sends the list one document at a time by recursing on the remaining tail, and removes
-        /// each entry from the caller's list as it goes. currentMask is the 1-based position shown
+        /// each entry from the caller's list as it goes. currentDocument is the 1-based position shown
         /// in the progress text: with three documents the messages read 1, 2 and 3.
         /// skippedDocuments carries forward whether any document failed validation.
         /// </summary>
-        public async Task SendDocuments(List<Document> documents, int currentMask = 1, bool skippedDocuments = false)
+        public async Task SendDocuments(List<Document> documents, int currentDocument = 1, bool skippedDocuments = false)
         {
             // An empty list ends the recursion. The "documents sent" dialog shows only when some
             // document was skipped, so a fully successful batch ends silently.
@@ -287,7 +287,7 @@ namespace Presentation.Models
 
 
             var dialog = new InventoryProgressDialog(Context);
-            dialog.SetMessage(string.Format(Context.GetString(Resource.String.ProgressSendingDocuments), currentMask));
+            dialog.SetMessage(string.Format(Context.GetString(Resource.String.ProgressSendingDocuments), currentDocument));
             dialog.Show();
 
             var document = documents[0];
@@ -336,7 +336,7 @@ namespace Presentation.Models
             // The head is removed only after it has been sent or skipped. This is what makes the
             // list shrink, so the recursion ends.
             documents.RemoveAt(0);
-            await this.SendDocuments(documents, currentMask + 1, skippedDocuments);
+            await this.SendDocuments(documents, currentDocument + 1, skippedDocuments);
         }
     }
 }
