@@ -214,11 +214,11 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                             readerGet.Close();
                             conn.Close();
 
-                            // fullBarcode keeps its length on each retry, so a 12-character
-                            // fullBarcode retries without limit. Each pass adds another zero until
-                            // a prefix matches or the stack runs out.
+                            // A 12-character fullBarcode is retried once with a leading zero on
+                            // both codes; the retried fullBarcode has 13 characters, so it cannot
+                            // recurse again.
                             if (fullBarcode.Length == 12)   // includes old UPCA codes
-                                return ItemGetByBarcodeStartWith('0' + startOfBarcode, fullBarcode);            // which are 13 digits with UPCE-E
+                                return ItemGetByBarcodeStartWith('0' + startOfBarcode, '0' + fullBarcode);            // which are 13 digits with UPCE-E
                           
                             // Unlike the exact lookup, a miss here returns an UnknownItem carrying
                             // the prefix.
@@ -301,8 +301,8 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
             {
                 StringBuilder sqlStatement = new StringBuilder(getItemsByCreteriaCommandText);
                 List<string> parameterValues = new List<string>();
-                // Each criterion appends its own " Where", so only zero or one criterion yields
-                // valid SQL; two would produce "Where ... Where".
+                // The first criterion opens the Where clause and each further one joins it with
+                // And, so all criteria must hold.
                 if (query.Criteria.Count > 0)
                 {
                     // Build search criteriae into Query
@@ -313,7 +313,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                             // PropertyName and OperatorSql go into the SQL text as-is; only the
                             // value is a parameter. Parameter names follow the list index:
                             // @Value0, @Value1, and so on.
-                            sqlStatement.Append(" Where " + criterion.PropertyName + " " + criterion.OperatorSql
+                            sqlStatement.Append((parameterValues.Count == 0 ? " Where " : " And ") + criterion.PropertyName + " " + criterion.OperatorSql
                                 + " '%' || @Value" + parameterValues.Count + " || '%'");
                             // A null value becomes an empty string, so a Like criterion with no
                             // value matches every non-null column value.
@@ -321,7 +321,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                         }
                         else if (criterion.Operator == CriteriaOperator.Equal)
                         {
-                            sqlStatement.Append(" Where " + criterion.PropertyName + " " + criterion.OperatorSql
+                            sqlStatement.Append((parameterValues.Count == 0 ? " Where " : " And ") + criterion.PropertyName + " " + criterion.OperatorSql
                                 + " @Value" + parameterValues.Count);
                             parameterValues.Add(Convert.ToString(criterion.Value) ?? string.Empty);
                         }
@@ -442,9 +442,10 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
                     foreach (Criterion criterion in query.Criteria)
                     {
                         // Every criterion is built as a '%value%' pattern using
-                        // Operator.ToString(), so the enum name becomes the SQL keyword. The same
-                        // single-criterion limit as the item search applies.
-                        sqlStatement.Append(" Where " + criterion.PropertyName + " " + criterion.Operator.ToString()
+                        // Operator.ToString(), so the enum name becomes the SQL keyword. As in the
+                        // item search, the first criterion opens the Where clause and the others
+                        // join it with And.
+                        sqlStatement.Append((parameterValues.Count == 0 ? " Where " : " And ") + criterion.PropertyName + " " + criterion.Operator.ToString()
                             + " '%' || @Value" + parameterValues.Count + " || '%' ");
                         parameterValues.Add(Convert.ToString(criterion.Value) ?? string.Empty);
                     }
