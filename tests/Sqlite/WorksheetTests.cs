@@ -3,10 +3,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using MelriVik.Omni.Inventory.Core.Domain.Items;
 using MelriVik.Omni.Inventory.Core.Domain.Masks;
+using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.DataImport;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Price;
+using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Transactions;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace Tests.Sqlite
@@ -99,6 +102,23 @@ namespace Tests.Sqlite
             Assert.Equal(2, (await masks.MaskGetByIdAsync("M1")).Journal.JournalLines.Count);
             await masks.WorksheetDeleteAsync(read);
             Assert.Empty((await masks.MaskGetByIdAsync("M1")).Journal.JournalLines);
+        }
+
+        [Fact]
+        public async Task AJournalSavedAsATransactionGivesEachLineItsOwnReplicationCounter()
+        {
+            var mask = await masks.MaskGetByIdAsync("M1");
+            await masks.WorkSheetAddItemAsync(mask, await items.ItemGetByIdAsync("I1"), 1m, "A1");
+            await masks.WorkSheetAddItemAsync(mask, await items.ItemGetByIdAsync("I2"), 2m, "A1");
+
+            new TransactionRepository().JournalSave(mask, "S0001", "HH01", "101");
+
+            using (var conn = new SqliteConnection(SqlMobileHelper.ConnectionString))
+            {
+                conn.Open();
+                var counters = new SqliteCommand("select count(distinct REPLICATIONCOUNTER) from InventoryTransLinesTable", conn);
+                Assert.Equal(2L, counters.ExecuteScalar());
+            }
         }
     }
 }

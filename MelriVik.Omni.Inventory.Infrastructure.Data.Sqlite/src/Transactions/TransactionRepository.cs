@@ -97,6 +97,9 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Transactions
                 if (transaction != null)
                     cmd.Transaction = transaction;
                 cmd.CommandText = insertTransLineCommandText;
+                // The counter is read once: a read on another connection cannot see this
+                // transaction's inserts, so each further line counts on from it.
+                Int32 replicationCounter = GetNextReplicationId();
                 foreach (JournalLine line in mask.Journal.JournalLines)
                 {
                     cmd.Parameters.Clear();
@@ -122,7 +125,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Transactions
                     cmd.Parameters.Add("@Description", DbType.String).Value = line.Item.Description;
                     cmd.Parameters.Add("@Qty", DbType.Decimal).Value = line.Qty;
                     cmd.Parameters.Add("@Voided", DbType.Int32).Value = Convert.ToInt32(line.Voided);
-                    cmd.Parameters.Add("@ReplicationCounter", DbType.Int32).Value = GetNextReplicationId();
+                    cmd.Parameters.Add("@ReplicationCounter", DbType.Int32).Value = replicationCounter++;
                     cmd.ExecuteNonQuery();
                 }
                 cmd.Dispose();
