@@ -169,6 +169,7 @@ namespace BackOffice
     public class BarcodeMaskRow : Row
     {
         public int Id { get; set; }
+        public string Mask { get; set; }
         public string Description { get; set; }
         public int MaskType { get; set; }
         public string Prefix { get; set; }

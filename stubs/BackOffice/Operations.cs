@@ -216,6 +216,7 @@ namespace BackOffice
             var page = Paged(request, Data.BarcodeMasks.Select(m => Keyed(m, new BarcodeMask
             {
                 Id = m.Id,
+                Mask = m.Mask,
                 Description = m.Description,
                 MaskType = m.MaskType,
                 Prefix = m.Prefix,

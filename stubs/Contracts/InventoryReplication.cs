@@ -32,6 +32,7 @@ namespace LSOmni.Contracts.Data.Inventory.Replication
     public class BarcodeMask
     {
         public int Id { get; set; }
+        public string Mask { get; set; }
         public string Description { get; set; }
         public int MaskType { get; set; }
         public string Prefix { get; set; }

@@ -78,6 +78,7 @@ namespace Tests.BackOffice
             Assert.Equal(6m, items.UOMGetByItemId("10001", "BOX").Qty);
             Assert.Equal(5, items.VendorsGetAll().Count);
             Assert.Equal(2, new BarcodeMaskRepository().GetAll().Count(m => m.Segments.Count == 3));
+            Assert.Equal(new[] { "23IIIIIQQQQQC", "24IIIIIPPPPPC" }, new BarcodeMaskRepository().GetAll().Select(m => m.Mask).OrderBy(m => m));
             Assert.Equal(11.95m, new PriceRepository().GetItemPrice("S0001", "20001", "WHT-L", "PCS"));
             Assert.Equal(0m, new PriceRepository().GetItemPrice("S0002", "10001", "", "PCS"));
 

@@ -85,8 +85,7 @@ VALUES(@ID, @MASK, @DESCRIPTION, @TYPE, @PREFIX, @SYMBOLOGY, @NUMBER_SERIES)
                             }
 
                             ID.Value = BarcodeMask.Id;
-                            // Both MASK and TYPE are filled from MaskType.
-                            MASK.Value = BarcodeMask.MaskType;
+                            MASK.Value = BarcodeMask.Mask;
                             DESCRIPTION.Value = BarcodeMask.Description;
                             TYPE.Value = BarcodeMask.MaskType;
                             PREFIX.Value = BarcodeMask.Prefix;
