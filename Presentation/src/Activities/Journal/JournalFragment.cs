@@ -204,7 +204,9 @@ namespace Presentation.Activities.Journal
 
                     uombuilder.SetPositiveButton(Resource.String.ok, async (sender, args) =>
                     {
-                        // If OK is pressed while the index is still -1, this indexer throws.
+                        // OK with nothing checked (the line's unit is not in the list) keeps the
+                        // line as it is.
+                        if (uomselectedIndex < 0) return;
                         selectedJournalLine.UnitOfMeasure = selectedJournalLine.Item.ItemUOMs[uomselectedIndex];
                         await maskModel.EditItemInWorksheet(mask.Id, selectedJournalLine);
                         ShowMask();
