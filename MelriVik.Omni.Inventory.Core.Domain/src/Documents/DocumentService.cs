@@ -190,12 +190,11 @@ namespace MelriVik.Omni.Inventory.Core.Domain.Documents
         }
 
         /// <summary>
-        /// The bool from the server is discarded, so callers cannot see a false result, only
-        /// exceptions.
+        /// Returns the server's bool, so callers can see a refused send as well as exceptions.
         /// </summary>
-        public async Task DocumentSendAsync(IDocumentServerRepository documentRepository, Document document, string storeId, string terminalId, string staffId)
+        public async Task<bool> DocumentSendAsync(IDocumentServerRepository documentRepository, Document document, string storeId, string terminalId, string staffId)
         {
-            await Task.Run(() => DocumentSend(documentRepository, document, storeId, terminalId, staffId));
+            return await Task.Run(() => DocumentSend(documentRepository, document, storeId, terminalId, staffId));
         }
 
         public async Task<List<ActiveDocumentValue>> ActiveDocumentValuesGetListAsync(IDocumentServerRepository documentRepository, DocumentValueType valueType, String value, DocumentProcessType processType, String locationNo, DocumentType documentType, string storeId, string terminalId)
