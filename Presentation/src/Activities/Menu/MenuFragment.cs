@@ -153,12 +153,12 @@ namespace Presentation.Activities.Menu
         }
 
         /// <summary>
-        /// selectedNode is set only once a folder node has loaded. Calling this before the tree
-        /// arrives dereferences null.
+        /// selectedNode is set only once a folder node has loaded. Before the tree arrives there
+        /// is nothing to go up to, so this counts as the root.
         /// </summary>
         public bool IsTreeRoot()
         {
-            if (selectedNode.Parent == null)
+            if (selectedNode == null || selectedNode.Parent == null)
             {
                 return true;
             }
@@ -1193,8 +1193,9 @@ namespace Presentation.Activities.Menu
         public bool GoBack()
         {
             // selectedNode is always a folder node, because LoadTreeNode never assigns a leaf to
-            // it. Its parent is therefore a folder too.
-            if (selectedNode.Parent != null)
+            // it. Its parent is therefore a folder too. Before the tree arrives it is null, and
+            // back is left to the caller.
+            if (selectedNode != null && selectedNode.Parent != null)
             {
                 LoadTreeNode(selectedNode.Parent);
                 return true;
